@@ -1,0 +1,31 @@
+using UnityEngine;
+
+[RequireComponent(typeof(ParticleSystem))]
+public class CFX_AutoStopLoopedEffect : MonoBehaviour
+{
+	public float effectDuration = 2.5f;
+	private float d;
+
+	void OnEnable()
+	{
+		d = effectDuration;
+	}
+	
+	void Update()
+	{
+		if (d > 0)
+		{
+			d -= Time.deltaTime;
+			if (d <= 0)
+			{
+				GetComponent<ParticleSystem>().Stop(true);
+				CFX_Demo_Translate trans = gameObject.GetComponent<CFX_Demo_Translate>();
+				if (trans != null)
+				{
+					trans.enabled = false;
+				}
+			}
+		}
+	}
+
+}

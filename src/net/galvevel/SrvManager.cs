@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace net.galvevel
+{
+	public class SrvManager
+	{
+		// SIngleton
+		public static SrvManager Instance;
+
+        public List<SrvPlayer> list_players = new List<SrvPlayer>();
+
+
+		public string GetIpPort(int userId)
+		{
+
+			return "";
+
+		}
+
+	}
+}
