@@ -40,9 +40,8 @@ namespace net.galvevel
          */
         public void ShowrBackground()
         {
-            // Always shows the first sprite, whatever id is stored; BackGroundSprites needs at
-            // least one entry.
-            int BackGroundId = 1;
+            // Shows the stored sprite; BackGroundSprites needs at least one entry.
+            int BackGroundId = Mathf.Clamp(DataManager2.GetBackgroundId(), 1, BackGroundSprites.Length);
             Debug.Log("ShowrBackground no " + BackGroundId);
 
             BackGroundImageComponent.sprite = BackGroundSprites[BackGroundId-1];

@@ -102,7 +102,6 @@ namespace net.galvevel
 			RefreshDelay += Time.deltaTime;
 			if (RefreshDelay > 10 && Network.ConnectionStatus == Network.NetworkStatus.ConnectedAuthentificated)
 			{
-				RefreshDelay = 0;
 				RefreshMessages();
 			}
 		}

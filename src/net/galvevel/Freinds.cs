@@ -284,7 +284,7 @@ namespace net.galvevel
                         pm.SetPicture(p_PictureType, p_PictureName);
 
                         // Drapeau
-                        string picture_letter = parts[5]; // *FlagLetter
+                        string picture_letter = parts[6]; // *FlagLetter
                         GameObject Flag = ProfileManager.FindObjectRecursively(AvatarCircle, "Flag");
                         if (Flag != null)
                         {

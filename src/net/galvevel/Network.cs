@@ -33,6 +33,7 @@ namespace net.galvevel
 
         public enum NetworkStatus
         {
+            Initiating = -1,
             Offline = 0,
             Connected = 1,
             GameToUpdate = 2,

@@ -312,8 +312,8 @@ namespace net.galvevel
             List<string> list = cardIDs;
             string text = ((list != null) ? list.ToString() : null);
             Debug.Log(l + name + nameCard + text);
-            // Each card is reparented and given this seat's number, but it is not added to hand
-            // here; HandArrange only lays out what hand already holds.
+            // Each card is reparented and given this seat's number; the list becomes the hand that
+            // HandArrange lays out.
             for (int i = 0; i < cardIDs.Count; i++)
             {
                 CardManager expectedCard = GameManager.Instance.getEntityById(cardIDs[i]);
@@ -323,6 +323,7 @@ namespace net.galvevel
                 SoundManager.Instance.play(3);
             }
 
+            hand = handExpected;
             HandArrange();
         }
 

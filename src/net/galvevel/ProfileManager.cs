@@ -46,7 +46,7 @@ namespace net.galvevel
 
         public static void init()
         {
-
+            Config.init(); // every scene reads the config (server IP...), whichever scene the run starts on
             PictureFolderPath = Config.GetDataPath();
             Log.w("PictureFolderPath=" + PictureFolderPath, 3);
             
@@ -910,6 +910,11 @@ namespace net.galvevel
                     HideModalMessage();
                     player.profile.Id = 0; // Pour ne pas envoyer un message a chaque fois
                     Network.ConnectionStatus = Network.NetworkStatus.Connected; // Connecté au server mais pas encore autorisé / partie
+                    if (isObjectActif(FindObjectRecursively2(GO_RegisterSignUp, "WaitSpin"))) // sign-up refused: the form again, with the reason
+                    {
+                        RegisterSignUpShow(true);
+                        FindObjectRecursively(GO_RegisterSignUp, "ErrorMsg").GetComponent<Text>().text = I18n.Translate("InvalidReservedNickname");
+                    }
                     if (GO_Login == null)
                         return;
                     FindObjectRecursively(GO_Login, "ErrorMsg").GetComponent<Text>().text =
@@ -1177,7 +1182,7 @@ namespace net.galvevel
                 goTimer.SetActive(false);
                 int endScore = CardGameRules52.gameScoresEnd[typeGame];
                 scoreBar.SetActive(true);
-                scoreBar.GetComponent<ProgressBarAnimation>().StartAnimation(Score, endScore);
+                scoreBar.GetComponent<ProgressBarAnimation>().StartAnimation(Score, endScore, "Value");
                 FindGameObjectInChildren(scoreBar, "Value").GetComponent<Text>().text = "Score: " + Score;
             }
 

@@ -103,7 +103,7 @@ namespace net.galvevel
             {
                 return null;
             }
-            string filePath = Path.Combine(folderPath, id.ToString("000000000") + ".json");
+            string filePath = Path.Combine(folderPath, id.ToString("000000000#") + ".json");
             if (!File.Exists(filePath))
             {
                 return null;
@@ -170,7 +170,7 @@ namespace net.galvevel
                 };
                 dranoStats.gamesWon = rng.Next(0, dranoStats.gamesCount);
                 dranoStats.gamesLost = dranoStats.gamesCount - dranoStats.gamesWon;
-                SaveGameData(tarotStats); // Store as JSON
+                SaveGameData(dranoStats); // Store as JSON
             }
         }
 

@@ -82,7 +82,7 @@ namespace net.galvevel
         }
         public float GetDeltaTime()
         {
-            return (DateTime.Now.Millisecond - lastEventTime.Millisecond) / 100f;
+            return (float)(DateTime.Now - lastEventTime).TotalSeconds;
         }
         public void init()
         {
@@ -257,6 +257,7 @@ namespace net.galvevel
             {
                 deltaTime = GetDeltaTime();
             }
+            lastEventTime = DateTime.Now;
             if (!isReady || isRoomInPause)
             {
                 return;
@@ -443,7 +444,7 @@ namespace net.galvevel
                         m.i1 = (choosedBid == -1) ? bestBid : choosedBid;
                         break;
                     case GameCode.gameTarneeb:
-                        m.i1 = choosedBid == -1 ? -1 : (choosedBid);
+                        m.i1 = (choosedBid == -1 && CurrentPlayerId < 0) ? bestBid : choosedBid; // a bot bids its bestBid; -1 from a player is a pass
                         int max = CG.Max4(CG.bId[0], CG.bId[1], CG.bId[2], CG.bId[3]);
                         if (CG.playerOrder == QE.LAST_PLAYER_NUMBER && m.i1 == -1 && max < 7)
                         {
@@ -585,17 +586,15 @@ namespace net.galvevel
                     {
                         Log.w("LastPlayedCards 1=" +CG.UnoLastPlayedCards[0] + "  2=" + CG.UnoLastPlayedCards[1] + "  3=" + CG.UnoLastPlayedCards[2]
                             + " 4=" + CG.UnoLastPlayedCards[3], QE.TRACE_LEVEL_2);
+                        // the +4 was counted when it was played; PlayerPickCardsFromDeck ends the turn
                         if (CG.UnoLastPlayedCards[0] == "WF")
                         {
-                            CG.AddUnoCardToPick(4);
                             PlayerPickCardsFromDeck(CurrentPlayerId, CG.GetUnoCardToPick());
-                            TrickEnd();
                             return;                            
                         }
                         else if(CG.UnoLastPlayedCards[0].EndsWith("T"))
                         {
                             PlayerPickCardsFromDeck(CurrentPlayerId, CG.GetUnoCardToPick());
-                            TrickEnd();
                             return;
                         }
                         else
@@ -603,15 +602,6 @@ namespace net.galvevel
                             PlayerPickCardsFromDeck(CurrentPlayerId, 1);
                             return;
                         }
-                    }
-
-                    if (bestCard.EndsWith("T"))
-                    {
-                        CG.AddUnoCardToPick(2);
-                    }
-                    if (bestCard.EndsWith("F"))
-                    {
-                        CG.AddUnoCardToPick(4);
                     }
                 }
 
@@ -696,6 +686,7 @@ namespace net.galvevel
                 {
                     list_cards_in_table.Add(m.s1);
                     CG.ChangeLastPlayedCard(m.s1);
+                    CG.AddUnoCardToPick(m.s1 == "WF" ? 4 : m.s1.EndsWith("T") ? 2 : 0); // the card played, a player's choice too
                     switch (m.s1)
                     {
                         case QE.C_BR:
@@ -715,7 +706,8 @@ namespace net.galvevel
                         case QE.C_GS:
                         case QE.C_RS:
                         case QE.C_YS:
-                            CG.currentPlayer = CG.getNextPlayer(CG.currentPlayer);
+                            if (CG.getPlayerNbCards(CG.currentPlayer) > 0) // a skip played last ends the hand
+                                CG.currentPlayer = CG.getNextPlayer(CG.currentPlayer);
                             AdditionalTime = 2;
                             break;
                         case QE.C_WC:
@@ -944,6 +936,7 @@ namespace net.galvevel
                 int p = CG.getCardIndex(card);
                 CG.player_no[p] = getPlayerNumber(user_id);
                 CG.trick[p] = 0;
+                m = new MessageStruct { PlayerSender = QE.RUN_SERVER_ID, PlayerTarget = user_id, i1 = user_id, i2 = nb }; // one message a card: listMessage keeps each
                 m.s1 = card;
 
                 Log.w("Pick carte=" + card, QE.TRACE_LEVEL_2);
@@ -1143,16 +1136,19 @@ namespace net.galvevel
 
             s = a[0];
             s.SetWinner("O");
+            a[0] = s;
             for (i = 0; i < 4; i++)
             {
                 s = a[i];
                 s.SetRank(i + 1);
+                a[i] = s;
                 if (i > 0)
                 {
                     if (a[i - 1].score == a[i].score)
                     {
                         s = a[i];
                         s.SetRank(a[i - 1].rank);
+                        a[i] = s;
                     }
                     switch (typeGame)
                     {
@@ -1166,6 +1162,7 @@ namespace net.galvevel
                             s.SetWinner(CG.isBestScore(getPlayerNumber(a[i].player_id)) ? "O" : "N");
                             break;
                     }
+                    a[i] = s;
                 }
 
             }

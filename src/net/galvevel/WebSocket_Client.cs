@@ -34,6 +34,7 @@ namespace net.galvevel
             if (e.IsText)
             {
                 Console.WriteLine("Received text message: " + e.Data);
+                Network.listReceivedMessage.AddRange(e.Data.Split(new[] { '#' }, StringSplitOptions.RemoveEmptyEntries));
             }
             else if (e.IsBinary)
             {

@@ -1,0 +1,145 @@
+// Issue 4's jobs: the Game scene (GameManager, Deck, LeekhaGift) in solo, started as the example
+// starts it (Menu -> Lobby -> Game), the room (SrvRoom) running with three bots.
+using System;
+using System.IO;
+using System.Linq;
+using net.galvevel;
+using Xunit;
+
+public class GameTests
+{
+    static StringWriter log;
+
+    // Menu -> GoLobby N -> SinglePlayButtonClicked, with the log captured
+    static void Solo(string name, GameCode game)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "fun52-game", name);
+        Host.Start(dir, fresh: true);
+        File.AppendAllText(Path.Combine(dir, "ConfigFun52a.ini"), "Lang=EN\nConditionsAccept=Yes\n");
+        log = new StringWriter();
+        Console.SetOut(log);
+        Host.LoadScene("Menu");
+        Host.Wait(0.2f);
+        Host.Run("call MenuManager.GoLobby " + (int)game);
+        Host.Run("call Lobby.SinglePlayButtonClicked");
+        Assert.Equal("Game", Host.ActiveScene);
+    }
+
+    static void Until(Func<bool> done, float seconds = 120)
+    {
+        for (float t = 0; !done(); t += Host.FrameTime)
+        {
+            Assert.True(t < seconds, "timed out");
+            Host.Frame();
+        }
+    }
+
+    static PlayerHand Me => PlayerHand.Instance[3];
+
+    static bool InHand(string code) => Me.hand.Any(c => c.cardCod == code);
+
+    // The local player's turn, with a card in hand that does not follow the lead
+    static bool TurnWithWrongCard() => GameManager.Instance.isPlayCardAllowed && Me.hand.Any(c => !c.isValidCard);
+
+    [Theory]
+    [InlineData(GameCode.gameCoeur)]
+    [InlineData(GameCode.gameLeekhaJD)]
+    [InlineData(GameCode.gameUno)]
+    public void SoloGamePlaysToGameOverWhenLeftAlone(GameCode game)
+    {
+        Solo("over" + (int)game, game);
+        Until(() => Host.Find("GameOverPanel").activeSelf, 3600);
+        string s = log.ToString();
+        foreach (string step in new[] { "Deal 4.", "Card 4.", "Hand 1 over, scores:", "GAME OVER, winner" })
+        {
+            Assert.Contains(step, s);
+        }
+        if (game != GameCode.gameUno)
+        {
+            Assert.Contains("Trick 13 won by", s);
+        }
+        Assert.Equal(1, ProfileManager.GetGameStats().gamesCount);
+    }
+
+    [Fact]
+    public void PlayerBidsThroughTheBidPanel()
+    {
+        Solo("bid", GameCode.gameCoeur);
+        Until(() => Bid.isVisible);
+        int bid = int.Parse(Host.Show("BidText"));
+        Host.Run("call Bid.BidPlus");
+        Host.Run("call Bid.BidOK");
+        Assert.False(Bid.isVisible);
+        Until(() => log.ToString().Contains("Bid 4."), 5);
+        Assert.Contains("Bid 4.Player: " + (bid + 1), log.ToString());
+    }
+
+    [Fact]
+    public void PlayerGivesThreeLeekhaCards()
+    {
+        Solo("gift", GameCode.gameLeekhaClassic);
+        Until(() => LeekhaGift.isVisible, 400);           // hand 2: the first hand passes nothing
+        Assert.True(GameManager.Instance.isLeekhaGiftTime);
+        string[] gifts = Me.hand.Take(3).Select(c => c.cardCod).ToArray();
+        GameManager.Instance.onCardSelected(Me.hand[0]);
+        GameManager.Instance.onCardSelected(Me.hand[1]);
+        Host.Run("call LeekhaGift.giftChoiceEnd");          // two cards: refused, the panel stays
+        Assert.True(LeekhaGift.isVisible);
+        GameManager.Instance.onCardSelected(Me.hand[2]);
+        Host.Run("call LeekhaGift.giftChoiceEnd");
+        Assert.False(LeekhaGift.isVisible);
+
+        Until(() => !GameManager.Instance.isLeekhaGiftTime, 30);
+        Host.Wait(1);
+        Assert.Contains("Gift 4.Player: " + string.Join(" ", gifts), log.ToString());
+        Assert.Equal(13, Me.hand.Count);
+        Assert.All(gifts, g => Assert.False(InHand(g)));
+        Assert.All(gifts, g => Assert.Contains(PlayerHand.Instance.Take(3), h => h.inHand(g)));
+    }
+
+    [Fact]
+    public void PlayerPlaysACard()
+    {
+        Solo("play", GameCode.gameTarneeb);
+        Until(() => GameManager.Instance.isPlayCardAllowed);
+        CardManager card = Me.hand.First(c => c.isValidCard);
+        GameManager.Instance.onCardSelected(card);
+        Assert.False(GameManager.Instance.isPlayCardAllowed);
+        Until(() => !InHand(card.cardCod), 2);
+        Host.Wait(0.5f);
+        Assert.Contains("Card 4.Player: " + card.cardCod, log.ToString());
+        Assert.Equal("TablePlayer4", card.transform.parent.name);
+    }
+
+    [Fact]
+    public void CardNotFollowingSuitIsRefused()
+    {
+        Solo("suit", GameCode.gameCoeur);
+        Until(TurnWithWrongCard, 300);
+        CardManager wrong = Me.hand.First(c => !c.isValidCard);
+        GameManager.Instance.onCardSelected(wrong);                  // refused here: still his turn
+        Assert.True(GameManager.Instance.isPlayCardAllowed);
+
+        // Sent past the screen's check, the room refuses it too and plays a card that follows
+        Network.SendMsg(new MessageStruct { Dest = "S", CodeMsg = "PCC", PlayerSender = Me.userId, s1 = wrong.cardCod });
+        Until(() => !GameManager.Instance.isPlayCardAllowed, 10);
+        Host.Wait(0.5f);
+        Assert.True(InHand(wrong.cardCod));
+        Assert.Contains("card non valid: " + wrong.cardCod, log.ToString());
+    }
+
+    [Fact]
+    public void MoveOutOfTurnIsRefused()
+    {
+        Solo("turn", GameCode.gameCoeur);
+        Until(() => log.ToString().Contains("Card 1."), 60);         // a bot's turn
+        Assert.False(GameManager.Instance.isPlayCardAllowed);
+        CardManager card = Me.hand[0];
+        GameManager.Instance.onCardSelected(card);                   // nothing sent
+        Network.SendMsg(new MessageStruct { Dest = "S", CodeMsg = "PCC", PlayerSender = Me.userId, s1 = card.cardCod });
+        Until(() => log.ToString().Contains("Card 4."), 30);
+        Host.Wait(0.5f);
+        Assert.Contains("PlayerHasChoosedCard ingorée", log.ToString());
+        Assert.Contains("onCardSelected " + card.cardCod + ": not your turn", log.ToString());
+    }
+}

@@ -1,0 +1,283 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using GameServer;
+using net.galvevel;
+using UnityEngine;
+using UnityEngine.UI;
+using WatsonTcp;
+using Xunit;
+
+// The stand-in server started once on loopback for every test that talks to it (ports are fixed).
+[CollectionDefinition("Server")]
+public class ServerCollection : ICollectionFixture<ServerFixture> { }
+
+public class ServerFixture : IDisposable
+{
+    // The server and the client share one folder: the project's classes keep their files under
+    // the relative "Data/" (server: Players, Games, ServerPictures; client: its pictures).
+    public readonly string Dir = Path.Combine(Path.GetTempPath(), "fun52-srv-" + Guid.NewGuid().ToString("N"));
+    public readonly Server Srv;
+
+    public ServerFixture()
+    {
+        Srv = Server.Start(Dir);
+    }
+
+    public void Dispose()
+    {
+        CloseClient();
+        Srv.Stop();
+    }
+
+    // The client as the example starts it, on the Menu scene; fresh: no profile kept.
+    public void StartClient(bool fresh, string profile = null)
+    {
+        CloseClient();
+        if (fresh)
+        {
+            File.Delete(Path.Combine(Dir, "ConfigFun52a.ini"));
+            File.Delete(Path.Combine(Dir, "PlayerPrefs.txt"));
+        }
+        Host.Start(Dir);
+        Host.FrameTime = 0.1f;
+        if (fresh)
+            File.AppendAllText(Path.Combine(Dir, "ConfigFun52a.ini"), "Lang=EN\nConditionsAccept=Yes\n" + (profile == null ? "" : "Profile=" + profile + "\n"));
+        Host.LoadScene("Menu");
+        if (fresh)
+            Host.Run("call MenuManager.OnConditionsAccept");   // asked again while no profile is ready
+    }
+
+    // The server's state, read under its lock
+    public T Read<T>(Func<T> read)
+    {
+        lock (Srv.Sync) return read();
+    }
+
+    public void CloseClient()
+    {
+        if (Network.ConnectionStatus > Network.NetworkStatus.Offline)
+        {
+            Network.ConnectionStatus = Network.NetworkStatus.Offline;
+            if (Network.NETWORK_TYPE == Network.NETWORK_WEBSOCKET)
+                WebSocket_Client.WS_Client.Close();
+            else
+                NetworkClient.ServerDisconnect();
+            Thread.Sleep(300);   // its disconnection event comes before the next start
+        }
+    }
+
+    // Frames until cond holds (network replies come on other threads)
+    public static bool Until(Func<bool> cond, double seconds = 10)
+    {
+        DateTime end = DateTime.Now.AddSeconds(seconds);
+        while (!cond())
+        {
+            if (DateTime.Now > end) return false;
+            Host.Frame();
+            Thread.Sleep(5);
+        }
+        return true;
+    }
+
+    public static bool Authenticated() => Network.ConnectionStatus == Network.NetworkStatus.ConnectedAuthentificated;
+
+    // Signs up with the form on a fresh client; returns the new id
+    public int SignUp(string nick, string pwd)
+    {
+        StartClient(true);
+        ShowsTheForm();
+        Fill(nick, pwd);
+        Host.Run("click SaveButton");
+        Assert.True(Until(Authenticated));
+        return ProfileManager.player.profile.Id;
+    }
+
+    // The sign-up form, once the answer to the login without a profile (FSRL) has come
+    public static void ShowsTheForm()
+    {
+        Assert.True(Until(() => ProfileManager.isObjectActif(ProfileManager.GO_RegisterSignUp)));
+        Until(() => false, 0.3);
+    }
+
+    public static void Fill(string nick, string pwd)
+    {
+        Host.Run("type RegisterSignUp(Clone)/Nickname " + nick);
+        Host.Run("type RegisterSignUp(Clone)/Mail " + nick + "@example.com");
+        Host.Run("type RegisterSignUp(Clone)/Password " + pwd);
+    }
+
+    // Another player's program, talking to the server directly
+    public static WatsonTcpClient Other(int port)
+    {
+        WatsonTcpClient c = new WatsonTcpClient(Server.Ip, port);
+        c.Connect();
+        return c;
+    }
+}
+
+[Collection("Server")]
+public class ServerTests
+{
+    readonly ServerFixture f;
+
+    public ServerTests(ServerFixture f)
+    {
+        this.f = f;
+    }
+
+    static string Error() => Host.Show("RegisterSignUp(Clone)/ErrorMsg");
+
+    [Fact]
+    public void SignUpWithTheForm()
+    {
+        f.StartClient(true);
+        ServerFixture.ShowsTheForm();
+
+        ServerFixture.Fill("auto7", "1234");
+        Host.Run("click SaveButton");
+        Assert.Equal(I18n.Translate("InvalidReservedNickname"), Error());
+
+        ServerFixture.Fill("Nadia21", "");
+        Host.Run("click SaveButton");
+        Assert.Equal(I18n.Translate("Please choose your Password"), Error());
+
+        Host.Run("click ButtonSuggest");
+        Assert.True(Host.Show("RegisterSignUp(Clone)/Nickname").Length >= 3);
+        Assert.Matches("^[0-9]{4}$", Host.Show("RegisterSignUp(Clone)/Password"));
+        string nick = "Nadia21";
+        Host.Run("type RegisterSignUp(Clone)/Nickname " + nick);
+        Host.Run("click SaveButton");
+
+        Assert.True(ServerFixture.Until(ServerFixture.Authenticated));
+        PlayerData p = ProfileManager.player.profile;
+        Assert.Equal(nick, p.NickName);
+        Assert.True(p.Id > 10);
+        Assert.Equal("Paris", p.PlayerCity);           // the geo-IP table, loopback
+        Assert.Equal(nick, f.Read(() => f.Srv.Players[p.Id].NickName));
+        Assert.Equal(nick, SrvPlayer.LoadPlayerData(p.Id).NickName);
+    }
+
+    [Fact]
+    public void SignUpWithATakenNicknameShowsTheFormAgain()
+    {
+        f.SignUp("Lea55", "1111");
+        f.StartClient(true);
+        ServerFixture.ShowsTheForm();
+        ServerFixture.Fill("lea55", "2222");
+        Host.Run("click SaveButton");
+
+        Assert.True(ServerFixture.Until(() => Error() == I18n.Translate("InvalidReservedNickname")));
+        Assert.True(ProfileManager.isObjectActif(ProfileManager.FindObjectRecursively(ProfileManager.GO_RegisterSignUp, "SaveButton")));
+        Assert.False(ServerFixture.Authenticated());
+    }
+
+    [Fact]
+    public void LogsInAgainAtTheNextStart()
+    {
+        int id = f.SignUp("Max77", "4321");
+        f.StartClient(false);
+
+        Assert.True(ServerFixture.Until(ServerFixture.Authenticated));
+        Assert.Equal(id, ProfileManager.player.profile.Id);
+        Assert.Equal("Max77", Host.Show("PlayerNickName"));
+        Assert.Equal(1, f.Read(() => f.Srv.Sessions.Values.Count(s => s.PlayerId == id)));
+    }
+
+    [Fact]
+    public void RefusedLoginsAndTooOldClients()
+    {
+        PlayerData bad = new PlayerData { Id = 3, NickName = "TEST_003", Password = "wrong" };
+        f.StartClient(true, Network.XorEncrypt(JsonUtility.ToJson(bad)));
+        Assert.True(ServerFixture.Until(() => ProfileManager.isObjectActif(ProfileManager.GO_RegisterSignUp)));
+        Assert.Equal(Network.NetworkStatus.Connected, Network.ConnectionStatus);
+
+        f.Srv.RequiredVersion = DataManager.GameVersionClient + 1;
+        try
+        {
+            bad.Password = "0723";
+            f.StartClient(true, Network.XorEncrypt(JsonUtility.ToJson(bad)));
+            Assert.True(ServerFixture.Until(() => Network.ConnectionStatus == Network.NetworkStatus.GameToUpdate));
+        }
+        finally
+        {
+            f.Srv.RequiredVersion = DataManager.GameVersionClient;
+        }
+    }
+
+    [Fact]
+    public void ChangesThePictureThroughTheAvatarList()
+    {
+        int id = f.SignUp("Omar31", "5555");
+        Host.Run("click ChangePictureButton");
+        Host.Run("click Icon Button Modern");
+        Assert.True(ServerFixture.Until(() => File.Exists(Path.Combine(f.Dir, "Data", "H_Modern", "Male_003.png"))));
+
+        Host.Run("type AvatarsGroup/Avatar3 true");
+        Assert.True(ServerFixture.Until(() => f.Read(() => f.Srv.Players[id].PlayerAvatarFileName) == "Male_003"));
+        Assert.Equal("H_Modern", ProfileManager.player.profile.PlayerAvatarType);
+    }
+
+    [Fact]
+    public void SeesAnotherPlayersPicture()
+    {
+        byte[] png = Encoding.ASCII.GetBytes("not really a png, kept as sent");
+        using (WatsonTcpClient other = ServerFixture.Other(Server.PortImages))
+            other.Send(Encoding.UTF8.GetBytes("I;Pictures;P_4.png".PadRight(50)).Concat(png).ToArray());
+        Assert.True(ServerFixture.Until(() => f.Read(() => f.Srv.Players[4].PlayerAvatarFileName) == "P_4.png"));
+
+        f.SignUp("Ines64", "6464");
+        GameObject go = new GameObject("OtherPlayer");
+        go.AddComponent<RawImage>();
+        go.AddComponent<PictureManager>().SetPicture("Pictures", "P_4.png");
+
+        string got = Path.Combine(f.Dir, "Data", "Pictures", "P_4.png");
+        Assert.True(ServerFixture.Until(() => File.Exists(got) && File.ReadAllBytes(got).SequenceEqual(png)));
+    }
+
+    [Fact]
+    public void ShowsTheUnreadBadge()
+    {
+        int id = f.SignUp("Sami90", "9090");
+        using (WatsonTcpClient other = ServerFixture.Other(Server.PortText))
+        {
+            other.Send(new MessageStruct { Dest = "F", CodeMsg = "CSTXT", PlayerSender = 2, PlayerTarget = id, s1 = "hello" }.Serialize());
+            Assert.True(ServerFixture.Until(() => f.Read(() => f.Srv.UnreadCount(id)) == 1));
+        }
+        Assert.True(ServerFixture.Until(() => Host.Show("NbMessages/TXT") == "1", 20));
+    }
+
+    [Fact]
+    public void DropsAnOlderSessionOfTheSamePlayer()
+    {
+        f.SignUp("Yara12", "1212");
+        using (WatsonTcpClient other = ServerFixture.Other(Server.PortText))
+        {
+            other.Send(new MessageStruct { Dest = "F", CodeMsg = "FPAL", i2 = DataManager.GameVersionClient, s1 = "Yara12", s2 = Network.XorEncrypt("1212") }.Serialize());
+            Assert.True(ServerFixture.Until(() => ProfileManager.isDisconectedByServer));
+        }
+        Assert.False(Network.isConnected());
+    }
+
+    [Fact]
+    public void ConnectsOnTheWebGLPath()
+    {
+        int id = f.SignUp("Webby8", "8888");
+        EngineHost.Platform = RuntimePlatform.WebGLPlayer;
+        try
+        {
+            f.StartClient(false);
+            Assert.True(ServerFixture.Until(ServerFixture.Authenticated));
+            Assert.Equal(Network.NETWORK_WEBSOCKET, Network.NETWORK_TYPE);
+            Assert.Equal(id, ProfileManager.player.profile.Id);
+            Assert.True(f.Read(() => f.Srv.Sessions.Values.Any(s => s.PlayerId == id && s.IpPort.StartsWith("ws:"))));
+        }
+        finally
+        {
+            f.CloseClient();
+            EngineHost.Platform = RuntimePlatform.LinuxPlayer;
+        }
+    }
+}
