@@ -44,6 +44,8 @@ public static class Host
         EngineHost.Reset();
         ResetStatics();
         EngineHost.PlayerPrefsPath = Path.Combine(workDir, "PlayerPrefs.txt");
+        if (fresh)
+            PlayerPrefs.DeleteAll();   // nothing kept from an earlier run in this folder
         EngineHost.BuildScenes = Scenes.BuildOrder;
         EngineHost.SceneLoadRequested = name => pendingScene = name;
         EngineHost.QuitRequested = () => { QuitRequested = true; Console.WriteLine("[host] Application.Quit"); };

@@ -6,16 +6,28 @@ using System.Linq;
 using net.galvevel;
 using Xunit;
 
-public class GameTests
+public class GameTests : IDisposable
 {
+    static readonly TextWriter stdout = Console.Out;
     static StringWriter log;
 
-    // Menu -> GoLobby N -> SinglePlayButtonClicked, with the log captured
+    public void Dispose()
+    {
+        Console.SetOut(stdout);
+    }
+
+    // Menu -> GoLobby N -> SinglePlayButtonClicked, with the log captured. No server answers
+    // (127.0.0.2): a solo game must not depend on one running on this machine.
     static void Solo(string name, GameCode game)
     {
         string dir = Path.Combine(Path.GetTempPath(), "fun52-game", name);
-        Host.Start(dir, fresh: true);
-        File.AppendAllText(Path.Combine(dir, "ConfigFun52a.ini"), "Lang=EN\nConditionsAccept=Yes\n");
+        if (Directory.Exists(dir))
+        {
+            Directory.Delete(dir, true);
+        }
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "ConfigFun52a.ini"), "IP=127.0.0.2\nLang=EN\nConditionsAccept=Yes\n");
+        Host.Start(dir);
         log = new StringWriter();
         Console.SetOut(log);
         Host.LoadScene("Menu");

@@ -66,10 +66,12 @@ public class OnlineTests
     [Fact]
     public void CreatesARoomAndPlaysAnOnlineGameToItsEnd()
     {
-        f.Srv.RoomSpeed = 25;
+        f.Srv.RoomSpeed = 40;
         try
         {
             int id = f.SignUp("Karim8", "8080");
+            CardGameRules52.gameScoresEnd[(int)GameCode.game400] = 3;     // a short game (Host.Start resets these)
+            DataManager.PlayDelay = 60;                                     // 1.5 s to play, at the room's speed
             Host.Run("call MenuManager.GoLobby 0");
             Assert.True(ServerFixture.Until(() => Host.ActiveScene == "Lobby" && ServerFixture.Authenticated()));
             Host.Run("call Lobby.OnCreateRoomButtonClicked");
@@ -77,6 +79,9 @@ public class OnlineTests
             Assert.False(DataManager.isSingleMode);
             int roomId = ProfileManager.room_id;
             Assert.Equal(id, f.Read(() => f.Srv.Rooms[roomId].MasterId));
+            Host.Run("wait 0.2");
+            Host.Run("call MenuBar.SendTextMessage 3");                   // table talk goes to the room's players
+            Assert.True(ServerFixture.Until(() => f.Read(() => f.Srv.Rooms[roomId].listMessage.Any(m => m.CodeMsg == "RMT" && m.PlayerSender == id && m.i1 == 3))));
 
             // the player plays his own cards when it is his turn, as a click on a card does
             int played = 0;
@@ -89,7 +94,7 @@ public class OnlineTests
                     if (c != null) { gm.onCardSelected(c); played++; }
                 }
                 return Host.Find("GameOverPanel").activeSelf;
-            }, 240);
+            }, 120);
             Assert.True(over);
             Assert.True(played > 0);
             Assert.True(f.Read(() => f.Srv.Rooms[roomId].listMessage.Any(m => m.CodeMsg == "HE" && m.s2 == "O")));
@@ -118,7 +123,8 @@ public class OnlineTests
         };
         foreach (var kv in filters)
         {
-            Host.Run("call Leaderboard.OnClassementByClicked " + kv.Key);
+            if (kv.Key > 1)                                          // the screen opens on 1
+                Host.Run("call Leaderboard.OnClassementByClicked " + kv.Key);
             List<string> expected = f.Read(() => f.Srv.Players.Values.Where(kv.Value).Select(p => p.NickName).OrderBy(x => x).ToList());
             Assert.True(ServerFixture.Until(() => Rows("MenuContainer").Count == expected.Count && !Host.Find("Wait").activeSelf), "filter " + kv.Key);
             List<GameObject> rows = Rows("MenuContainer");
@@ -146,7 +152,8 @@ public class OnlineTests
         row.transform.Find("ButtonLike").GetComponent<Button>().onClick.Invoke();
         Assert.Equal("101", row.transform.Find("NB").GetComponent<Text>().text);
 
-        Host.Run("click SaveButton");
+        Assert.True(ServerFixture.Until(() => Host.Find("SaveButton").activeSelf));
+        Host.Run("call Freinds.SaveFreinds");
         Assert.True(ServerFixture.Until(() => Rows("MenuContainer").Count == 1));
         Assert.Equal("TEST_004", Text(Rows("MenuContainer")[0], "Nick_Name"));
         Assert.Equal("101", Text(Rows("MenuContainer")[0], "NB"));

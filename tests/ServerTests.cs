@@ -187,6 +187,23 @@ public class ServerTests
     }
 
     [Fact]
+    public void KeepsTheStatsAClientSends()
+    {
+        int id = f.SignUp("Tala19", "1919");
+        DataManager.typeGame = GameCode.gameTarneeb;
+        ProfileManager.AddGameStats(false, 1);
+        int score = ProfileManager.playerStats.Single().PlayerScore;
+        Assert.True(ServerFixture.Until(() => f.Read(() => f.Srv.StatsOf(id).Any(g => g.PlayerScore == score))));
+
+        // another device: the profile only, the stats come with FSCL
+        f.StartClient(true, Network.XorEncrypt(JsonUtility.ToJson(ProfileManager.player.profile)));
+        Assert.True(ServerFixture.Until(ServerFixture.Authenticated));
+        GameStats got = ProfileManager.playerStats.Single();
+        Assert.Equal((int)GameCode.gameTarneeb, got.GameCode);
+        Assert.Equal(score, got.PlayerScore);
+    }
+
+    [Fact]
     public void RefusedLoginsAndTooOldClients()
     {
         PlayerData bad = new PlayerData { Id = 3, NickName = "TEST_003", Password = "wrong" };

@@ -25,6 +25,8 @@ namespace GameServer
         {
             if (m.Dest == "L")
             {
+                if (s.PlayerId <= 0)
+                    return true;        // not logged in: no room
                 switch (m.CodeMsg)
                 {
                     case Consts.EV_LOBY_PLAYER_ASK_AVAILABLE_ROOMS:

@@ -193,9 +193,9 @@ namespace net.galvevel
         {
             if (isWaitingHandEnd)
             {
-                if (m.CodeMsg != Consts.EV_HAND_END)
+                if (m.CodeMsg != Consts.EV_HAND_END || m.handNo != handNo)
                 {
-                    return false;
+                    return false;   // the HE of the hand before heads the room's list until this hand ends
                 }
                 isWaitingHandEnd = false;
             }

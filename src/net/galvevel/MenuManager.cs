@@ -73,6 +73,7 @@ namespace net.galvevel
 
             
 			ProfileManager.language = Config.GetString("Lang","");
+			ProfileManager.ConditionsAccept = Config.GetString("ConditionsAccept","");
 			I18n.LoadLanguage();
 
             ProfileManager.init();

@@ -30,6 +30,8 @@ namespace net.galvevel
         public static bool isLocalServer = false;
         public static bool isRoomJoined = false;
         public static List<string> listReceivedMessage = new List<string>();
+        // Filled by the network threads, moved into listReceivedMessage on the main thread (ProfileManager)
+        public static System.Collections.Concurrent.ConcurrentQueue<string> queueReceivedMessage = new System.Collections.Concurrent.ConcurrentQueue<string>();
 
         public enum NetworkStatus
         {

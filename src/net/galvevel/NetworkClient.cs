@@ -116,7 +116,7 @@ namespace net.galvevel
                 {
                     if (arrMsg[i].Length > 0)
                     {
-                        Network.listReceivedMessage.Add(arrMsg[i]);
+                        Network.queueReceivedMessage.Enqueue(arrMsg[i]);
                     }
                 }
             }

@@ -852,6 +852,7 @@ namespace net.galvevel
         public static void DoReceivedMessage()
         {
             MessageStruct GC = new MessageStruct();
+            while (Network.queueReceivedMessage.TryDequeue(out string received)) Network.listReceivedMessage.Add(received);
             // Parcours la liste des recus et les traites
             for (int i = 0; i < Network.listReceivedMessage.Count; i++)
             {

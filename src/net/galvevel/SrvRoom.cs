@@ -891,6 +891,7 @@ namespace net.galvevel
             int p = CG.verifyGameOver();
             m.i2 = (p > 0) ? Players[p - 1].Id : QE.SERVER_ID; // user_id
             m.s2 = CG.isGameOver ? "O" : "N";
+            m.handNo = CG.handNo;
             userInterval = DataManager.NewHandDelay;
             m.i3 = (int)userInterval;
             sendMessage(QE.PTYPE_R, "HE", m);

@@ -34,7 +34,7 @@ namespace net.galvevel
             if (e.IsText)
             {
                 Console.WriteLine("Received text message: " + e.Data);
-                Network.listReceivedMessage.AddRange(e.Data.Split(new[] { '#' }, StringSplitOptions.RemoveEmptyEntries));
+                foreach (string s in e.Data.Split(new[] { '#' }, StringSplitOptions.RemoveEmptyEntries)) Network.queueReceivedMessage.Enqueue(s);
             }
             else if (e.IsBinary)
             {
