@@ -16,6 +16,7 @@ public static class Host
 {
     public static float FrameTime = 1f / 30f;          // game time of one frame
     public static int FramesBetweenLines = 3;
+    public static bool RealTime;                        // each frame also lasts FrameTime of real time
     public static bool QuitRequested { get; private set; }
     public static string ActiveScene => EngineHost.ActiveScene;
 
@@ -108,6 +109,8 @@ public static class Host
     public static void Frame()
     {
         EngineHost.Frame(FrameTime);
+        if (RealTime)
+            System.Threading.Thread.Sleep((int)(FrameTime * 1000));
         if (pendingScene != null)
         {
             string name = pendingScene;

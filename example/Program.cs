@@ -1,7 +1,9 @@
-// The start: dotnet run --project example -- [--fresh] SCENE [lines...]
+// The start: dotnet run --project example -- [--fresh] [--realtime] [--webgl] SCENE [lines...]
 // Loads SCENE as Unity would, then plays the user's lines (from the arguments, else standard
 // input): click OBJECT, call Component.Method [ARG], type OBJECT TEXT, key KEYCODE, wait SECONDS,
-// show OBJECT. --fresh starts with this machine's saved state (config, prefs, data) wiped.
+// show OBJECT. --fresh starts with this machine's saved state (config, prefs, data) wiped;
+// --realtime paces the frames to the wall clock (online runs: the server answers in real time);
+// --webgl runs as the WebGL player (the client then reaches the server over its websocket).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,10 +13,12 @@ public static class Program
     public static int Main(string[] args)
     {
         bool fresh = args.Contains("--fresh");
-        var rest = args.Where(a => a != "--fresh").ToList();
+        Host.RealTime = args.Contains("--realtime");
+        bool webgl = args.Contains("--webgl");
+        var rest = args.Where(a => a != "--fresh" && a != "--realtime" && a != "--webgl").ToList();
         if (rest.Count == 0 || !Scenes.Tables.ContainsKey(rest[0]))
         {
-            Console.Error.WriteLine("usage: dotnet run --project example -- [--fresh] SCENE [lines...]\nscenes: " + string.Join(", ", Scenes.BuildOrder));
+            Console.Error.WriteLine("usage: dotnet run --project example -- [--fresh] [--realtime] [--webgl] SCENE [lines...]\nscenes: " + string.Join(", ", Scenes.BuildOrder));
             return 2;
         }
         IEnumerable<string> lines = rest.Skip(1);
@@ -22,6 +26,8 @@ public static class Program
             lines = ReadLines();
 
         Host.Start(null, fresh);
+        if (webgl)
+            UnityEngine.EngineHost.Platform = UnityEngine.RuntimePlatform.WebGLPlayer;
         Host.LoadScene(rest[0]);
         Host.Wait(0.1f);
         foreach (string line in lines)

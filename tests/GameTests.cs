@@ -37,13 +37,18 @@ public class GameTests : IDisposable
         Assert.Equal("Game", Host.ActiveScene);
     }
 
-    static void Until(Func<bool> done, float seconds = 120)
+    public static string Cur = "";
+    static void Until(Func<bool> done, float seconds = 120, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
     {
-        for (float t = 0; !done(); t += Host.FrameTime)
+        float t = 0;
+        for (; !done(); t += Host.FrameTime)
         {
+            if (!(t < seconds)) { File.AppendAllText("/tmp/flaky/until.txt", Cur + " line " + line + " TIMEOUT " + t + "/" + seconds + " ft=" + Host.FrameTime + "\n"); File.WriteAllText("/tmp/flaky/timeout_" + Cur + "_" + line + "_" + DateTime.Now.Ticks + ".log", log.ToString()); }
             Assert.True(t < seconds, "timed out");
             Host.Frame();
         }
+        File.AppendAllText("/tmp/flaky/until.txt", Cur + " line " + line + " used " + t + "/" + seconds + " ft=" + Host.FrameTime + "\n");
+        if (log.ToString().Contains("Exception")) File.WriteAllText("/tmp/flaky/exc_" + Cur + "_" + line + "_" + DateTime.Now.Ticks + ".log", log.ToString());
     }
 
     static PlayerHand Me => PlayerHand.Instance[3];

@@ -52,7 +52,7 @@ namespace GameServer
             }
         }
 
-        // FLA: s1 the types, s2 the files, "/"-joined; eight avatars of the folder asked
+        // FLA: s1 the types, s2 the files, "/"-joined; ten avatars of the folder asked (those the seeded players carry)
         // ("F_Modern", "H_Modern", "F_BD", "H_BD")
         private MessageStruct AvatarList(string dir)
         {
@@ -71,7 +71,7 @@ namespace GameServer
             if (!dir.EndsWith("_Modern") && !dir.EndsWith("_BD"))
                 return files;
             string prefix = (dir.StartsWith("F") ? "Female_" : "Male_") + (dir.EndsWith("_BD") ? "BD_" : "");
-            for (int i = 1; i <= 8; i++)
+            for (int i = 1; i <= 10; i++)
                 files.Add(prefix + i.ToString("00#"));
             return files;
         }
