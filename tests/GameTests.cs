@@ -20,7 +20,7 @@ public class GameTests : IDisposable
     // (127.0.0.2): a solo game must not depend on one running on this machine.
     static void Solo(string name, GameCode game)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "fun52-game", name);
+        string dir = Path.Combine(Path.GetTempPath(), "fun52-game-" + Environment.ProcessId, name);   // a run beside this one has its own
         if (Directory.Exists(dir))
         {
             Directory.Delete(dir, true);
@@ -37,18 +37,13 @@ public class GameTests : IDisposable
         Assert.Equal("Game", Host.ActiveScene);
     }
 
-    public static string Cur = "";
-    static void Until(Func<bool> done, float seconds = 120, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
+    static void Until(Func<bool> done, float seconds = 120)
     {
-        float t = 0;
-        for (; !done(); t += Host.FrameTime)
+        for (float t = 0; !done(); t += Host.FrameTime)
         {
-            if (!(t < seconds)) { File.AppendAllText("/tmp/flaky/until.txt", Cur + " line " + line + " TIMEOUT " + t + "/" + seconds + " ft=" + Host.FrameTime + "\n"); File.WriteAllText("/tmp/flaky/timeout_" + Cur + "_" + line + "_" + DateTime.Now.Ticks + ".log", log.ToString()); }
             Assert.True(t < seconds, "timed out");
             Host.Frame();
         }
-        File.AppendAllText("/tmp/flaky/until.txt", Cur + " line " + line + " used " + t + "/" + seconds + " ft=" + Host.FrameTime + "\n");
-        if (log.ToString().Contains("Exception")) File.WriteAllText("/tmp/flaky/exc_" + Cur + "_" + line + "_" + DateTime.Now.Ticks + ".log", log.ToString());
     }
 
     static PlayerHand Me => PlayerHand.Instance[3];
@@ -65,7 +60,18 @@ public class GameTests : IDisposable
     public void SoloGamePlaysToGameOverWhenLeftAlone(GameCode game)
     {
         Solo("over" + (int)game, game);
-        Until(() => Host.Find("GameOverPanel").activeSelf, 3600);
+        // A short game: over once a score reaches 1 (400: the partner's above 0 too). At the real
+        // end scores a game runs to 30 hands and more now and then (an hour of game time).
+        int end = CardGameRules52.gameScoresEnd[(int)game];
+        CardGameRules52.gameScoresEnd[(int)game] = 1;
+        try
+        {
+            Until(() => Host.Find("GameOverPanel").activeSelf, 3600);
+        }
+        finally
+        {
+            CardGameRules52.gameScoresEnd[(int)game] = end;   // RulesTests start no host to reset it
+        }
         string s = log.ToString();
         foreach (string step in new[] { "Deal 4.", "Card 4.", "Hand 1 over, scores:", "GAME OVER, winner" })
         {
@@ -84,11 +90,12 @@ public class GameTests : IDisposable
         Solo("bid", GameCode.gameCoeur);
         Until(() => Bid.isVisible);
         int bid = int.Parse(Host.Show("BidText"));
-        Host.Run("call Bid.BidPlus");
+        int mine = (bid < 10) ? bid + 1 : bid - 1;             // the panel goes up to 10 in 400 (a rare hand is offered 10)
+        Host.Run(mine > bid ? "call Bid.BidPlus" : "call Bid.BidMoins");
         Host.Run("call Bid.BidOK");
         Assert.False(Bid.isVisible);
         Until(() => log.ToString().Contains("Bid 4."), 5);
-        Assert.Contains("Bid 4.Player: " + (bid + 1), log.ToString());
+        Assert.Contains("Bid 4.Player: " + mine, log.ToString());
     }
 
     [Fact]

@@ -6,10 +6,12 @@ using Xunit;
 
 public class MenuTests
 {
+    static readonly string Root = Path.Combine(Path.GetTempPath(), "fun52-menu-" + System.Environment.ProcessId);   // a run beside this one has its own
+
     // A fresh machine's run folder, holding only the shipped ConfigFun52a.ini (IP=127.0.0.1).
     static string Fresh(string name)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "fun52-menu", name);
+        string dir = Path.Combine(Root, name);
         Host.Start(dir, fresh: true);
         return dir;
     }
@@ -112,7 +114,7 @@ public class MenuTests
     [InlineData("FR", "Tous les jeux", "Jeux de cartes")]
     public void LabelsAreTranslatedAndMissingKeysRecorded(string lang, string title, string subtitle)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "fun52-menu", "labels" + lang);
+        string dir = Path.Combine(Root, "labels" + lang);
         Menu("labels" + lang, lang);
         Assert.Equal(title, Host.Show("Title"));
         Assert.Equal(subtitle, Host.Show("Subtitle"));

@@ -67,10 +67,12 @@ public class OnlineTests
     public void CreatesARoomAndPlaysAnOnlineGameToItsEnd()
     {
         f.Srv.RoomSpeed = 40;
+        int end = CardGameRules52.gameScoresEnd[(int)GameCode.game400];
+        float delay = DataManager.PlayDelay;
         try
         {
             int id = f.SignUp("Karim8", "8080");
-            CardGameRules52.gameScoresEnd[(int)GameCode.game400] = 3;     // a short game (Host.Start resets these)
+            CardGameRules52.gameScoresEnd[(int)GameCode.game400] = 3;     // a short game
             DataManager.PlayDelay = 60;                                     // 1.5 s to play, at the room's speed
             Host.Run("call MenuManager.GoLobby 0");
             Assert.True(ServerFixture.Until(() => Host.ActiveScene == "Lobby" && ServerFixture.Authenticated()));
@@ -102,6 +104,8 @@ public class OnlineTests
         finally
         {
             f.Srv.RoomSpeed = 1;
+            CardGameRules52.gameScoresEnd[(int)GameCode.game400] = end;   // RulesTests start no host to reset them
+            DataManager.PlayDelay = delay;
         }
     }
 

@@ -20,6 +20,7 @@ public class ServerFixture : IDisposable
     // the relative "Data/" (server: Players, Games, ServerPictures; client: its pictures).
     public readonly string Dir = Path.Combine(Path.GetTempPath(), "fun52-srv-" + Guid.NewGuid().ToString("N"));
     public readonly Server Srv;
+    readonly float frameTime = Host.FrameTime;
 
     public ServerFixture()
     {
@@ -30,6 +31,7 @@ public class ServerFixture : IDisposable
     {
         CloseClient();
         Srv.Stop();
+        Host.FrameTime = frameTime;   // the classes after this one run at the host's own pace
     }
 
     // The client as the example starts it, on the Menu scene; fresh: no profile kept.

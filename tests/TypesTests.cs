@@ -7,7 +7,7 @@ public class TypesTests
     [Fact]
     public void LevelLabelIsTranslatedIntoShapedArabic()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "fun52-types", "levelAR");
+        string dir = Path.Combine(Path.GetTempPath(), "fun52-types-" + System.Environment.ProcessId, "levelAR");
         Host.Start(dir, fresh: true);
         File.AppendAllText(Path.Combine(dir, "ConfigFun52a.ini"), "Lang=AR\nConditionsAccept=Yes\n");
         Host.LoadScene("Menu");

@@ -230,11 +230,18 @@ namespace GameServer
         internal class WsSession : WebSocketBehavior
         {
             internal Server Srv;
+            private bool noted;
 
-            protected override void OnOpen() { Srv.Connected("ws:" + ID, this); }
+            // Nothing waits in OnOpen: a message coming in while it runs makes websocket-sharp call
+            // Delegate.BeginInvoke (not on .NET), which drops the connection. Noted at its first message.
             protected override void OnClose(CloseEventArgs e) { Srv.Disconnected("ws:" + ID); }
             protected override void OnMessage(MessageEventArgs e)
             {
+                if (!noted)
+                {
+                    noted = true;
+                    Srv.Connected("ws:" + ID, this);
+                }
                 if (e.IsText)
                     Srv.Received("ws:" + ID, e.Data);
             }
