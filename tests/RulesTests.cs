@@ -166,7 +166,7 @@ public class RulesTests
                     Assert.Contains(hand.Skip(1), x => x.Count == 0);
                     if (m.s2 != "O") return false;
                     int[] s = Scores(m);
-                    Assert.True(s[-m.i2 - 1] >= 500 && s[-m.i2 - 1] == s.Max());
+                    Assert.True(s.Max() >= 500 && s[-m.i2 - 1] == s.Min());
                     return true;
             }
             return false;
@@ -296,9 +296,9 @@ public class RulesTests
         Assert.Equal(2, cg.getNextPlayer(1));
         cg.rotation_sens = -1;                                       // reversed
         Assert.Equal(4, cg.getNextPlayer(1));
-        cg.currentPlayer = 2;                                        // 2 plays out his WF: 1's cards are his
-        cg.trick[cg.getCardIndex("WF")] = 5;
+        cg.trick[cg.getCardIndex("WF")] = 5;                         // 2 plays out his WF: 1 takes his cards' points
         cg.calculUnoScore();
-        Assert.Equal(5 + 5 + 7 + 20 + 20, cg.getPlayerTrickScore(2));
+        Assert.Equal(5 + 5 + 7 + 20 + 20, cg.getPlayerTrickScore(1));
+        Assert.Equal(0, cg.getPlayerTrickScore(2));
     }
 }

@@ -650,24 +650,16 @@ namespace net.galvevel
             unoCardToPick = n;
         }
 
-        /// <summary>The hand's winner (no card left) takes the points of the cards left in the other hands.</summary>
+        /// <summary>Each player takes the points of the cards left in his hand: the one who played out takes none (the lowest score is best, as SrvRoom ranks UNO).</summary>
         public void calculUnoScore()
         {
-            int w = currentPlayer;
-            for (int p = 1; p <= 4 && getPlayerNbCards(w) > 0; p++)
-            {
-                if (getPlayerNbCards(p) == 0) w = p;
-            }
-            int s = 0;
             for (int p = 1; p <= 4; p++)
             {
-                if (p == w) continue;
                 foreach (string c in getHand(p))
                 {
-                    s += getUnoCardPoint(c);
+                    scoreTrickPlayer[p - 1] += getUnoCardPoint(c);
                 }
             }
-            scoreTrickPlayer[w - 1] += s;
         }
 
         // ---------------------------------------------------------------- points
@@ -850,7 +842,7 @@ namespace net.galvevel
 
         private bool isLowScoreBest()
         {
-            return isLeekha();
+            return isLeekha() || typeGame == GameCode.gameUno;
         }
 
         public bool isBestScore(int p)
@@ -890,7 +882,7 @@ namespace net.galvevel
         /// <summary>
         /// Winning seat, 0 while the game goes on; sets isGameOver. 400: the best player at
         /// gameScoresEnd or more whose partner is above 0. Tarneeb: the best team at the end score.
-        /// Leekha: once someone reaches it, the lowest score wins. UNO: the first to reach it.
+        /// Leekha and UNO: once someone reaches it, the lowest score wins.
         /// </summary>
         public int verifyGameOver()
         {
