@@ -86,7 +86,6 @@ namespace UnityEngine
 
         /// <summary>Every live object of the scene, active or not, in creation order (prefab assets excluded).</summary>
         public static IEnumerable<GameObject> AllObjects() => objects.Where(g => !g.destroyed).ToArray();
-        public static GameObject FindAny(string name) => AllObjects().FirstOrDefault(g => g.name == name);
 
         /// <summary>Destroys everything (DontDestroyOnLoad ones too), forgets loaded resources and placeholders, clock at zero.</summary>
         public static void Reset()
