@@ -14,10 +14,11 @@ namespace net.galvevel
         {
             WS_Client = new WebSocket("ws://localhost:8080/WS");
 
-            WS_Client.OnOpen += (sender, e) => HandleConnectionOpened(WS_Client);
             WS_Client.OnMessage += (sender, e) => HandleServerMessage(e);
             WS_Client.OnClose += (sender, e) => HandleConnectionClosed(e);
             WS_Client.Connect();
+            // after Connect, not in OnOpen: websocket-sharp hands a reply that comes during OnOpen to Delegate.BeginInvoke, which .NET lacks
+            if (WS_Client.ReadyState == WebSocketState.Open) HandleConnectionOpened(WS_Client);
             Log.w("WebSocket connected on localhost:8080/WS",3);
         }
         static void HandleConnectionOpened(WebSocket client)
