@@ -84,6 +84,39 @@ public class GameTests : IDisposable
         Assert.Equal(1, ProfileManager.GetGameStats().gamesCount);
     }
 
+    // UNO: at each turn of the local player his marks are the cards the room takes, after a draw,
+    // after a wild and under a +2 to draw; drawing then takes the +2's cards.
+    [Fact]
+    public void UnoMarksFollowTheRoomAndADrawTakesThePenalty()
+    {
+        Solo("uno", GameCode.gameUno);
+        CardGameRules52 cg = (CardGameRules52)typeof(SrvRoom).GetField("CG", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameManager.Instance.srvRoom);
+        var seen = new System.Collections.Generic.HashSet<string>();
+        for (int turn = 0; seen.Count < 3; turn++)
+        {
+            Assert.True(turn < 2000, "seen only " + string.Join(", ", seen));
+            Until(() => GameManager.Instance.isPlayCardAllowed, 3600);
+            string before = log.ToString();
+            string last = new[] { "draws", "Card ", "Deal " }.OrderBy(w => before.LastIndexOf(w)).Last();
+            string card = before.Substring(before.LastIndexOf(last)).Split(':', '<', '\n')[1].Trim();
+            Assert.All(Me.hand, c => Assert.True(c.isValidCard == (cg.isPlayableCard(4, c.cardCod) != 0), c.cardCod + " on " + cg.UnoLastPlayedCards[0]));
+            if (last == "draws")
+                seen.Add("draw");
+            else if (last == "Card " && card == "WC")
+                seen.Add("wild");
+            else if (last == "Card " && card.EndsWith("T") && seen.Add("+2"))
+            {
+                int n = Me.hand.Count;
+                int pick = cg.GetUnoCardToPick();
+                Assert.True(pick >= 2);
+                Host.Run("call GameManager.onDeckClicked");
+                Host.Wait(1);
+                Assert.Equal(n + pick, Me.hand.Count);
+            }
+            Until(() => !GameManager.Instance.isPlayCardAllowed, 30);
+        }
+    }
+
     [Fact]
     public void PlayerBidsThroughTheBidPanel()
     {

@@ -122,7 +122,7 @@ public class RulesTests
         Func<int, int> after = p => (p - 1 + dir + 4) % 4 + 1;
         Dictionary<string, int> seen = new Dictionary<string, int>();
         Action<string> count = k => seen[k] = seen.GetValueOrDefault(k) + 1;
-        Func<string, bool> fits = c => c[0] == 'W' || top[0] == 'W' || c[0] == top[0] || c[1] == top[1];
+        Func<string, bool> fits = c => c[0] == 'W' || top[0] == 'W' || c[0] == top[0] || (top.Length > 1 && c[1] == top[1]);
         Drive(r, m =>
         {
             switch (m.CodeMsg)
@@ -156,6 +156,7 @@ public class RulesTests
                         Assert.Equal(pending > 0 ? pending : 1, m.i2);
                         if (pending == 0 && top[0] != 'W') Assert.DoesNotContain(hand[d], x => fits(x));
                         count(pending > 0 ? "penalty" : "draw");
+                        if (pending > 0 && top[0] != 'W') top = top.Substring(0, 1);   // a +2 drawn: its colour is matched, not its value
                         drawer = d;
                         pending = 0;
                         next = after(d);

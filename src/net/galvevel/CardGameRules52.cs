@@ -63,7 +63,7 @@ namespace net.galvevel
         public List<(string, int)>[] LeekhaGift;
         public string LeekhaSens = "";
 
-        public string[] UnoLastPlayedCards = { "", "", "", "" };  // [0] the last one, "" once its penalty is drawn
+        public string[] UnoLastPlayedCards = { "", "", "", "" };  // [0] what the next card matches (PYT's s2): the last one, a colour chosen, what a draw leaves
         private int unoCardToPick;
         private string unoColour = "";
         private string unoValue = "";
@@ -327,18 +327,23 @@ namespace net.galvevel
             return 1;
         }
 
-        private bool isUnoPenaltyPending()
+        /// <summary>A +4 or a +2 to match: its cards are still to draw (a draw leaves neither).</summary>
+        public static bool isUnoPenaltyCard(string last)
         {
-            string last = UnoLastPlayedCards[0];
-            return unoCardToPick > 0 && (last == "WF" || (last.Length == 2 && last[0] != 'W' && last[1] == 'T'));
+            return last == "WF" || (last.Length == 2 && last[0] != 'W' && last[1] == 'T');
+        }
+
+        /// <summary>A +2 takes a +2 or a +4 on it, a +4 only a +4; else the player draws.</summary>
+        public static bool isUnoPenaltyPlayable(string last, string code)
+        {
+            return code == "WF" || (code[1] == 'T' && code[0] != 'W' && last != "WF");
         }
 
         private bool isUnoPlayable(string code)
         {
-            if (isUnoPenaltyPending())
+            if (unoCardToPick > 0 && isUnoPenaltyCard(UnoLastPlayedCards[0]))
             {
-                // a +2 takes a +2 or a +4 on it, a +4 only a +4; else the player draws
-                return code == "WF" || (code[1] == 'T' && code[0] != 'W' && UnoLastPlayedCards[0] != "WF");
+                return isUnoPenaltyPlayable(UnoLastPlayedCards[0], code);
             }
             if (code[0] == 'W' || unoColour == "")
             {
@@ -604,7 +609,7 @@ namespace net.galvevel
 
         // ---------------------------------------------------------------- UNO table
 
-        /// <summary>Puts code on top of the UNO pile; a wild takes the colour its player holds most of; "" spends the top card's penalty.</summary>
+        /// <summary>Puts code on top of the UNO pile; a wild takes the colour its player holds most of; "" (a draw) spends the top card's penalty.</summary>
         public void ChangeLastPlayedCard(string code)
         {
             code = code ?? "";
@@ -613,8 +618,10 @@ namespace net.galvevel
                 UnoLastPlayedCards[i] = UnoLastPlayedCards[i - 1];
             }
             UnoLastPlayedCards[0] = code;
-            if (code.Length < 2)
+            if (code == "")
             {
+                unoValue = (unoValue == "T") ? "" : unoValue;   // a +2 drawn: its colour is matched, not its penalty
+                UnoLastPlayedCards[0] = unoColour + unoValue;
                 return;
             }
             if (code[0] == 'W')
@@ -627,6 +634,10 @@ namespace net.galvevel
                 }
                 unoColour = best.ToString();
                 unoValue = "";
+                if (code == "WC")
+                {
+                    UnoLastPlayedCards[0] = unoColour;        // the colour chosen is matched (a +4 shows "WF" until it is drawn)
+                }
             }
             else
             {

@@ -44,6 +44,7 @@ namespace net.galvevel
         int handNo;
         int trickNoToPlay;                      // trick of the PYT, sent back with the card
         int nextMsgNo = 1;                      // online: first room message not yet played
+        int unoCardsToPick;                     // UNO: the +2 and +4 played since the last draw
         bool isWaitingHandEnd;                  // online: the room numbers its messages from 1 again at HE
         float askMessagesDelay;
 
@@ -323,6 +324,7 @@ namespace net.galvevel
 
         void CardDistribution(MessageStruct m)
         {
+            unoCardsToPick = 0;
             // All cards back to the deck, then each seat's list into its hand
             for (int i = 0; i < Deck.Instance.cardInfo.Count; i++)
             {
@@ -501,6 +503,14 @@ namespace net.galvevel
             isLeekhaGiftTime = false;
             trickNoToPlay = m.trickNo;
             PlayerHand.Instance[3].markValid(m.s2);
+            if (DataManager.typeGame == GameCode.gameUno && CardGameRules52.isUnoPenaltyCard(m.s2))
+            {
+                foreach (CardManager card in PlayerHand.Instance[3].hand)
+                {
+                    card.isValidCard = CardGameRules52.isUnoPenaltyPlayable(m.s2, card.cardCod);
+                    card.updateCardImage();
+                }
+            }
             if (DataManager.markBestCard)
             {
                 PlayerHand.Instance[3].markBestCard(m.s1);
@@ -525,6 +535,10 @@ namespace net.galvevel
             hand.removeFromHand(m.s1, m.i1);
             getEntityById(m.s1).ChangeParent(DataManager.typeGame == GameCode.gameUno ? GO_Table : GO_TablePlayers[seat - 1], "table");
             Log.w("Card " + SeatName(seat) + ": " + m.s1, 3);
+            if (DataManager.typeGame == GameCode.gameUno && CardGameRules52.isUnoPenaltyCard(m.s1))
+            {
+                unoCardsToPick += (m.s1 == "WF") ? 4 : 2;
+            }
 
             if (DataManager.typeGame == GameCode.gameUno && hand.hand.Count == 0)
             {
@@ -612,6 +626,7 @@ namespace net.galvevel
             {
                 isPlayCardAllowed = false;
             }
+            unoCardsToPick = 0;
             PlayerHand.Instance[seat - 1].ActiveTimer(false, 0);
             PlayerHand.Instance[seat - 1].TakeCard(getEntityById(m.s1), 0);
             PlayerHand.Instance[seat - 1].HandArrange();
@@ -678,7 +693,7 @@ namespace net.galvevel
             SendToRoom(new MessageStruct { CodeMsg = Consts.EV_PLAYER_PLAY_CHOOSE_CARD, s1 = card.cardCod, trickNo = trickNoToPlay });
         }
 
-        // UNO: the player draws a card instead of playing
+        // UNO: the player draws instead of playing: one card, or the +2 and +4 played on him
         public void onDeckClicked()
         {
             if (DataManager.typeGame != GameCode.gameUno || !isPlayCardAllowed)
@@ -686,7 +701,7 @@ namespace net.galvevel
                 return;
             }
             isPlayCardAllowed = false;
-            SendToRoom(new MessageStruct { CodeMsg = Consts.EV_PLAYER_ASK_PICK_CARD, i1 = 1 });
+            SendToRoom(new MessageStruct { CodeMsg = Consts.EV_PLAYER_ASK_PICK_CARD, i1 = Math.Max(1, unoCardsToPick) });
         }
 
         //================================================ Seats and cards ============
