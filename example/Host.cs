@@ -142,7 +142,7 @@ public static class Host
         {
             switch (w[0])
             {
-                case "click": Find(arg).GetComponent<Button>().onClick.Invoke(); break;
+                case "click": Click(Find(arg)); break;
                 case "call": Call(arg); break;
                 case "type": TypeIn(arg); break;
                 case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg)); break;
@@ -175,6 +175,19 @@ public static class Host
         else if (Get<AudioSource>(go) is AudioSource au) s = "volume " + au.volume.ToString(CultureInfo.InvariantCulture);
         else s = go.activeInHierarchy ? "active" : "inactive";
         return go.activeInHierarchy || s == "inactive" ? s : s + " (inactive)";
+    }
+
+    // A Button's onClick; on an object with none, the mouse events Unity sends its scripts for a click.
+    static void Click(GameObject go)
+    {
+        if (Get<Button>(go) is Button b)
+        {
+            b.onClick.Invoke();
+            return;
+        }
+        foreach (string e in new[] { "OnMouseDown", "OnMouseUp" })
+            foreach (MonoBehaviour s in go.GetComponents<MonoBehaviour>())
+                s.GetType().GetMethod(e, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(s, null);
     }
 
     // "Component.Method [ARG]": a handler wired in the Inspector, called as a persistent listener does.

@@ -216,7 +216,6 @@ Canvas
     TXT: Text
   Title: Text I18nTextTranslator | text=Touslesjeux
   Subtitle: TextMeshProUGUI I18nTextTranslatorTMP | text=SHARE1
-  Rules: Text I18nTextTranslator | text=Rules
   ArabicTitle: Text FixArabicText | FixArabicText.text=""ألعاب الورق""
   ArabicSign: TextMesh FixArabicTMP | FixArabicTMP.text=""العب معنا 400""
   ProfilePanel +Profile

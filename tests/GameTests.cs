@@ -138,11 +138,11 @@ public class GameTests : IDisposable
         Until(() => LeekhaGift.isVisible, 400);           // hand 2: the first hand passes nothing
         Assert.True(GameManager.Instance.isLeekhaGiftTime);
         string[] gifts = Me.hand.Take(3).Select(c => c.cardCod).ToArray();
-        GameManager.Instance.onCardSelected(Me.hand[0]);
-        GameManager.Instance.onCardSelected(Me.hand[1]);
+        Host.Run("click " + gifts[0] + "/Image");
+        Host.Run("click " + gifts[1] + "/Image");
         Host.Run("call LeekhaGift.giftChoiceEnd");          // two cards: refused, the panel stays
         Assert.True(LeekhaGift.isVisible);
-        GameManager.Instance.onCardSelected(Me.hand[2]);
+        Host.Run("click " + gifts[2] + "/Image");
         Host.Run("call LeekhaGift.giftChoiceEnd");
         Assert.False(LeekhaGift.isVisible);
 
@@ -160,7 +160,9 @@ public class GameTests : IDisposable
         Solo("play", GameCode.gameTarneeb);
         Until(() => GameManager.Instance.isPlayCardAllowed);
         CardManager card = Me.hand.First(c => c.isValidCard);
-        GameManager.Instance.onCardSelected(card);
+        Host.Run("click " + card.cardCod + "/Image");                 // one click only lifts it
+        Assert.True(GameManager.Instance.isPlayCardAllowed);
+        Host.Run("click " + card.cardCod + "/Image");                 // the second plays it
         Assert.False(GameManager.Instance.isPlayCardAllowed);
         Until(() => !InHand(card.cardCod), 2);
         Host.Wait(0.5f);
@@ -174,7 +176,8 @@ public class GameTests : IDisposable
         Solo("suit", GameCode.gameCoeur);
         Until(TurnWithWrongCard, 300);
         CardManager wrong = Me.hand.First(c => !c.isValidCard);
-        GameManager.Instance.onCardSelected(wrong);                  // refused here: still his turn
+        Host.Run("click " + wrong.cardCod + "/Image");
+        Host.Run("click " + wrong.cardCod + "/Image");               // refused here: still his turn
         Assert.True(GameManager.Instance.isPlayCardAllowed);
 
         // Sent past the screen's check, the room refuses it too and plays a card that follows
@@ -192,7 +195,8 @@ public class GameTests : IDisposable
         Until(() => log.ToString().Contains("Card 1."), 60);         // a bot's turn
         Assert.False(GameManager.Instance.isPlayCardAllowed);
         CardManager card = Me.hand[0];
-        GameManager.Instance.onCardSelected(card);                   // nothing sent
+        Host.Run("click " + card.cardCod + "/Image");
+        Host.Run("click " + card.cardCod + "/Image");                // nothing sent
         Network.SendMsg(new MessageStruct { Dest = "S", CodeMsg = "PCC", PlayerSender = Me.userId, s1 = card.cardCod });
         Until(() => log.ToString().Contains("Card 4."), 30);
         Host.Wait(0.5f);

@@ -112,14 +112,11 @@ public class MenuTests
     [Theory]
     [InlineData("EN", "All games", "Card games")]
     [InlineData("FR", "Tous les jeux", "Jeux de cartes")]
-    public void LabelsAreTranslatedAndMissingKeysRecorded(string lang, string title, string subtitle)
+    public void LabelsAreTranslated(string lang, string title, string subtitle)
     {
-        string dir = Path.Combine(Root, "labels" + lang);
         Menu("labels" + lang, lang);
         Assert.Equal(title, Host.Show("Title"));
         Assert.Equal(subtitle, Host.Show("Subtitle"));
-        Assert.Equal("Rules **", Host.Show("Rules"));
-        Assert.Contains("Menu:Rules", File.ReadAllText(Path.Combine(dir, "Data", "A_traduire_" + lang + ".txt")));
         Assert.Equal(ArabicSupport.ArabicFixer.Fix("ألعاب الورق", true, false), Host.Show("ArabicTitle"));
     }
 

@@ -8,8 +8,8 @@ namespace net.galvevel
 {
 
 /// <summary>
-/// Keeps a per-language file of texts that are missing a translation, written when running in
-/// the Windows editor or as a desktop Linux player.
+/// Keeps a per-language file of texts that are missing a translation, written only when running in
+/// the Windows editor.
 /// </summary>
 class ToTranslate
 {
@@ -20,7 +20,7 @@ class ToTranslate
 
         string destFile = System.IO.Path.Combine(path, "A_traduire_" + ProfileManager.language + ".txt");
 
-        if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.LinuxPlayer)
+        if (Application.platform == RuntimePlatform.WindowsEditor)
         {
             if (!Directory.Exists(path)) { Directory.CreateDirectory(path); }
 
