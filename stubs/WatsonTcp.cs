@@ -1,5 +1,5 @@
 // Small working replacement of WatsonTcp, not served by any registry; written from its callers
-// (src/net/galvevel/NetworkClient.cs and the stand-in server stubs/GameServer).
+// (src/net/galvevel/NetworkClient.cs, NetworkServer.cs and the stand-in server stubs/GameServer).
 // Real TCP; each message is one frame: 4-byte big-endian payload length, then the payload.
 // Events fire on the connection's worker thread, in the order the frames arrive.
 using System;

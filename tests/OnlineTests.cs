@@ -22,7 +22,7 @@ public class OnlineTests
     // Another player's program, logged in with the protocol the client speaks
     static WatsonTcpClient Other(string nick)
     {
-        WatsonTcpClient c = ServerFixture.Other(Server.PortText);
+        WatsonTcpClient c = ServerFixture.Other(NetworkClient.SERVER_PORT_TXT);
         c.Send(new MessageStruct { Dest = "F", CodeMsg = "FPAL", i2 = DataManager.GameVersionClient, s1 = nick, s2 = Network.XorEncrypt("0723") }.Serialize());
         return c;
     }
@@ -43,7 +43,7 @@ public class OnlineTests
     {
         using (WatsonTcpClient other = Other("TEST_002"))
         {
-            Assert.True(ServerFixture.Until(() => f.Read(() => f.Srv.SessionOf(2) != null)));
+            Assert.True(ServerFixture.Until(() => f.Read(() => SrvManager.Instance.GetIpPort(2) != "")));
             other.Send(new MessageStruct { Dest = "L", CodeMsg = "LCACR", PlayerSender = 2, i1 = (int)GameCode.gameTarneeb, i2 = 2 }.Serialize());
             Assert.True(ServerFixture.Until(() => f.Read(() => f.Srv.Rooms.Values.Any(r => r.Players[0].Id == 2))));
             int roomId = f.Read(() => f.Srv.Rooms.Values.First(r => r.Players[0].Id == 2).room_id);

@@ -21,10 +21,14 @@ public class ServerFixture : IDisposable
     public readonly string Dir = Path.Combine(Path.GetTempPath(), "fun52-srv-" + Guid.NewGuid().ToString("N"));
     public readonly Server Srv;
     readonly float frameTime = Host.FrameTime;
+    readonly SrvManager manager;
+    readonly WatsonTcpServer listener;
 
     public ServerFixture()
     {
         Srv = Server.Start(Dir);
+        manager = SrvManager.Instance;
+        listener = NetworkServer.server;
     }
 
     public void Dispose()
@@ -43,7 +47,13 @@ public class ServerFixture : IDisposable
             File.Delete(Path.Combine(Dir, "ConfigFun52a.ini"));
             File.Delete(Path.Combine(Dir, "PlayerPrefs.txt"));
         }
-        Host.Start(Dir);
+        // the host puts the project's static fields back as at process start: the server's come back
+        lock (Srv.Sync)
+        {
+            Host.Start(Dir);
+            SrvManager.Instance = manager;
+            NetworkServer.server = listener;
+        }
         Host.FrameTime = 0.1f;
         if (fresh)
             File.AppendAllText(Path.Combine(Dir, "ConfigFun52a.ini"), "Lang=EN\nConditionsAccept=Yes\n" + (profile == null ? "" : "Profile=" + profile + "\n"));
@@ -185,7 +195,7 @@ public class ServerTests
         Assert.True(ServerFixture.Until(ServerFixture.Authenticated));
         Assert.Equal(id, ProfileManager.player.profile.Id);
         Assert.Equal("Max77", Host.Show("PlayerNickName"));
-        Assert.Equal(1, f.Read(() => f.Srv.Sessions.Values.Count(s => s.PlayerId == id)));
+        Assert.Equal(1, f.Read(() => Server.Online.Count(s => s.profile.Id == id)));
     }
 
     [Fact]
@@ -213,17 +223,16 @@ public class ServerTests
         Assert.True(ServerFixture.Until(() => ProfileManager.isObjectActif(ProfileManager.GO_RegisterSignUp)));
         Assert.Equal(Network.NetworkStatus.Connected, Network.ConnectionStatus);
 
-        f.Srv.RequiredVersion = DataManager.GameVersionClient + 1;
-        try
+        // an older program is answered FSRVERS, which the client reads as a game to update
+        string reply = null;
+        using (WatsonTcpClient other = ServerFixture.Other(NetworkClient.SERVER_PORT_TXT))
         {
-            bad.Password = "0723";
-            f.StartClient(true, Network.XorEncrypt(JsonUtility.ToJson(bad)));
-            Assert.True(ServerFixture.Until(() => Network.ConnectionStatus == Network.NetworkStatus.GameToUpdate));
+            other.Events.MessageReceived += (o, e) => reply = Encoding.UTF8.GetString(e.Data);
+            other.Send(new MessageStruct { Dest = "F", CodeMsg = "FPAL", i2 = DataManager.GameVersionClient - 1, s1 = "TEST_003", s2 = Network.XorEncrypt("0723") }.Serialize());
+            Assert.True(ServerFixture.Until(() => reply != null));
         }
-        finally
-        {
-            f.Srv.RequiredVersion = DataManager.GameVersionClient;
-        }
+        Network.queueReceivedMessage.Enqueue(reply);
+        Assert.True(ServerFixture.Until(() => Network.ConnectionStatus == Network.NetworkStatus.GameToUpdate));
     }
 
     [Fact]
@@ -237,13 +246,15 @@ public class ServerTests
         Host.Run("type AvatarsGroup/Avatar3 true");
         Assert.True(ServerFixture.Until(() => f.Read(() => f.Srv.Players[id].PlayerAvatarFileName) == "Male_003"));
         Assert.Equal("H_Modern", ProfileManager.player.profile.PlayerAvatarType);
+        // a picture the server holds no file for (the player's flag) comes as its placeholder
+        Assert.True(ServerFixture.Until(() => File.Exists(Path.Combine(f.Dir, "Data", "Flag", ProfileManager.player.profile.PlayerCountryCode + ".png"))));
     }
 
     [Fact]
     public void SeesAnotherPlayersPicture()
     {
         byte[] png = Encoding.ASCII.GetBytes("not really a png, kept as sent");
-        using (WatsonTcpClient other = ServerFixture.Other(Server.PortImages))
+        using (WatsonTcpClient other = ServerFixture.Other(NetworkClient.SERVER_PORT_IMG))
             other.Send(Encoding.UTF8.GetBytes("I;Pictures;P_4.png".PadRight(50)).Concat(png).ToArray());
         Assert.True(ServerFixture.Until(() => f.Read(() => f.Srv.Players[4].PlayerAvatarFileName) == "P_4.png"));
 
@@ -260,7 +271,7 @@ public class ServerTests
     public void ShowsTheUnreadBadge()
     {
         int id = f.SignUp("Sami90", "9090");
-        using (WatsonTcpClient other = ServerFixture.Other(Server.PortText))
+        using (WatsonTcpClient other = ServerFixture.Other(NetworkClient.SERVER_PORT_TXT))
         {
             other.Send(new MessageStruct { Dest = "F", CodeMsg = "CSTXT", PlayerSender = 2, PlayerTarget = id, s1 = "hello" }.Serialize());
             Assert.True(ServerFixture.Until(() => f.Read(() => f.Srv.UnreadCount(id)) == 1));
@@ -272,7 +283,7 @@ public class ServerTests
     public void DropsAnOlderSessionOfTheSamePlayer()
     {
         f.SignUp("Yara12", "1212");
-        using (WatsonTcpClient other = ServerFixture.Other(Server.PortText))
+        using (WatsonTcpClient other = ServerFixture.Other(NetworkClient.SERVER_PORT_TXT))
         {
             other.Send(new MessageStruct { Dest = "F", CodeMsg = "FPAL", i2 = DataManager.GameVersionClient, s1 = "Yara12", s2 = Network.XorEncrypt("1212") }.Serialize());
             Assert.True(ServerFixture.Until(() => ProfileManager.isDisconectedByServer));
@@ -291,7 +302,10 @@ public class ServerTests
             Assert.True(ServerFixture.Until(ServerFixture.Authenticated));
             Assert.Equal(Network.NETWORK_WEBSOCKET, Network.NETWORK_TYPE);
             Assert.Equal(id, ProfileManager.player.profile.Id);
-            Assert.True(f.Read(() => f.Srv.Sessions.Values.Any(s => s.PlayerId == id && s.IpPort.StartsWith("ws:"))));
+            // the server's own sending reaches the player through the websocket too
+            lock (f.Srv.Sync)
+                NetworkServer.SendStrMsg(SrvManager.Instance.GetIpPort(id), new MessageStruct { Dest = "F", CodeMsg = "CGETNB", i1 = 7 }.Serialize());
+            Assert.True(ServerFixture.Until(() => Host.Show("NbMessages/TXT") == "7"));
         }
         finally
         {

@@ -1,5 +1,5 @@
-// The plain stand-in of the game's server: accounts (login, sign-up, profile save, scene name,
-// stats, unread count), answered as ProfileManager reads them.
+// The plain stand-in of the game's server: accounts (login, sign-up, profile save, stats, unread
+// count), answered as ProfileManager reads them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,14 +9,14 @@ namespace GameServer
 {
     public partial class Server
     {
-        private void HandleAccounts(Session s, MessageStruct m)
+        private void HandleAccounts(SrvPlayer s, MessageStruct m)
         {
             switch (m.CodeMsg)
             {
                 case Consts.EV_PROFILE_PLAYER_ASK_LOGIN:        // FPAL: s1 nickname, s2 XOR-encoded password
-                    if (m.i2 < RequiredVersion)
+                    if (m.i2 < DataManager.GameVersionClient)
                     {
-                        Reply(s, new MessageStruct { Dest = "F", CodeMsg = Consts.EV_PROFILE_SERVER_REFUSE_VERSION, i1 = RequiredVersion });
+                        Reply(s, new MessageStruct { Dest = "F", CodeMsg = Consts.EV_PROFILE_SERVER_REFUSE_VERSION, i1 = DataManager.GameVersionClient });
                         return;
                     }
                     PlayerData p = m.s1 == "" ? null : PlayerByNick(m.s1);
@@ -29,9 +29,9 @@ namespace GameServer
                     return;
 
                 case Consts.EV_PROFILE_PLAYER_ASK_CREATE:       // FPAC: x the XOR-encoded PlayerData JSON
-                    if (m.i2 < RequiredVersion)
+                    if (m.i2 < DataManager.GameVersionClient)
                     {
-                        Reply(s, new MessageStruct { Dest = "F", CodeMsg = Consts.EV_PROFILE_SERVER_REFUSE_VERSION, i1 = RequiredVersion });
+                        Reply(s, new MessageStruct { Dest = "F", CodeMsg = Consts.EV_PROFILE_SERVER_REFUSE_VERSION, i1 = DataManager.GameVersionClient });
                         return;
                     }
                     PlayerData np = Json.JsonToPlayerData(Network.XorDecrypt(m.x ?? ""));
@@ -50,7 +50,7 @@ namespace GameServer
                 case Consts.EV_PROFILE_PLAYER_ASK_SAVE:         // FPAS: the changed profile
                     PlayerData sp = Json.JsonToPlayerData(Network.XorDecrypt(m.x ?? ""));
                     PlayerData old;
-                    if (!Players.TryGetValue(sp.Id, out old) || (s.PlayerId != sp.Id && old.Password != sp.Password))
+                    if (!Players.TryGetValue(sp.Id, out old) || (s.profile.Id != sp.Id && old.Password != sp.Password))
                     {
                         Reply(s, new MessageStruct { Dest = "F", CodeMsg = Consts.EV_PROFILE_SERVER_REFUSE_LOGIN });
                         return;
@@ -67,19 +67,14 @@ namespace GameServer
                     LogIn(s, sp);
                     return;
 
-                case Consts.EV_PROFILE_SCENE_NAME:              // FSN: the scene the player is on
-                    s.Scene = m.s1 ?? "";
-                    return;
-
                 case Consts.EV_PROFILE_SAVE_STAT:               // FSS: i1 game, i2 score, i3 games, i4 won
-                    if (s.PlayerId <= 0)
+                    if (s.profile.Id <= 0)
                         return;
-                    List<GameStats> list = StatsOf(s.PlayerId);
-                    GameStats gs = list.FirstOrDefault(g => g.GameCode == m.i1);
+                    GameStats gs = s.gameStats.FirstOrDefault(g => g.GameCode == m.i1);
                     if (gs == null)
                     {
-                        gs = new GameStats { Id = s.PlayerId, GameCode = m.i1 };
-                        list.Add(gs);
+                        gs = new GameStats { Id = s.profile.Id, GameCode = m.i1 };
+                        s.gameStats.Add(gs);
                     }
                     gs.PlayerScore = m.i2;
                     gs.gamesCount = m.i3;
@@ -89,7 +84,7 @@ namespace GameServer
                     return;
 
                 case Consts.EV_CHAT_GET_NB:                     // CGETNB: unread chat messages
-                    Reply(s, new MessageStruct { Dest = "F", CodeMsg = Consts.EV_CHAT_GET_NB, PlayerTarget = s.PlayerId, i1 = UnreadCount(s.PlayerId) });
+                    Reply(s, new MessageStruct { Dest = "F", CodeMsg = Consts.EV_CHAT_GET_NB, PlayerTarget = s.profile.Id, i1 = UnreadCount(s.profile.Id) });
                     return;
 
                 case Consts.EV_PROFILE_ASK_FOR_AVATARS:         // FAFA
@@ -99,7 +94,7 @@ namespace GameServer
                 case Consts.EV_PROFILE_ASK_FOR_PICTURE:         // FAFP: s1 type, s2 file
                     byte[] frame = PictureFrame(m.s1 ?? "", m.s2 ?? "");
                     if (frame != null)
-                        SendBytes(s, frame);
+                        NetworkServer.server.Send(s.IpPort, frame);
                     return;
             }
         }
@@ -115,21 +110,20 @@ namespace GameServer
             return list;
         }
 
-        // The player is known on this session; an older session of the same player is dropped.
+        // The player is known on this connection; an older connection of the same player is dropped.
         // Answers FSCL: x the XOR-encoded PlayerData JSON, s1 the stats.
-        private void LogIn(Session s, PlayerData p)
+        private void LogIn(SrvPlayer s, PlayerData p)
         {
-            foreach (Session old in Sessions.Values.Where(x => x != s && x.PlayerId == p.Id).ToList())
+            foreach (SrvPlayer old in Online.Where(x => x != s && x.profile.Id == p.Id).ToList())
                 Drop(old);
 
-            s.PlayerId = p.Id;
-            s.NickName = p.NickName;
-            s.PlayerData = p;
+            s.profile = p;
+            s.gameStats = StatsOf(p.Id);
             Reply(s, new MessageStruct
             {
                 Dest = "F", CodeMsg = Consts.EV_PROFILE_SERVER_CONFIRM_LOGIN, PlayerTarget = p.Id,
                 x = Network.XorEncrypt(Json.PlayerDataToJson(p)),
-                s1 = GameStats.GameStatsToString(StatsOf(p.Id))
+                s1 = GameStats.GameStatsToString(s.gameStats)
             });
         }
     }

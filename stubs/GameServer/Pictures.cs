@@ -1,7 +1,8 @@
 // The plain stand-in of the game's server: pictures. Images sent on port 52525
 // (NetworkClient.SendBytes: a 50-byte header "I;type;filename" then the bytes) are kept under
 // Data/ServerPictures/<type>/; FAFP answers the frame NetworkClient.MessageReceived writes under
-// Data/<type>/; FAFA answers FLA, the avatar list of a folder.
+// Data/<type>/ (a blank placeholder for a picture it holds no file for); FAFA answers FLA, the
+// avatar list of a folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,8 +16,9 @@ namespace GameServer
     {
         private const int HeaderLength = 50;
 
-        // The stand-in has no art: the avatars of its list are answered with this 1x1 PNG
-        private static readonly byte[] AvatarPlaceholder = Convert.FromBase64String(
+        // The stand-in has no art: a picture it holds no file for (an avatar of its list, a flag,
+        // a bot's "Auto" picture) is answered with this 1x1 PNG
+        private static readonly byte[] Placeholder = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
 
         private static string PictureFile(string type, string file)
@@ -76,24 +78,14 @@ namespace GameServer
             return files;
         }
 
-        // The frame of a kept picture, or of an avatar of the list; null when there is none
+        // The frame of a kept picture, or of the placeholder; null when none is named
         private byte[] PictureFrame(string type, string file)
         {
             if (type == "" || file == "")
                 return null;
             string path = PictureFile(type, file);
-            byte[] bytes;
-            if (File.Exists(path))
-                bytes = File.ReadAllBytes(path);
-            else if (AvatarFiles(type).Contains(Path.GetFileNameWithoutExtension(file)))
-                bytes = AvatarPlaceholder;
-            else
-                return null;
-
-            byte[] header = Encoding.UTF8.GetBytes(("I;" + type + ";" + file).PadRight(HeaderLength));
-            if (header.Length != HeaderLength)
-                return null;
-            return header.Concat(bytes).ToArray();
+            byte[] bytes = File.Exists(path) ? File.ReadAllBytes(path) : Placeholder;
+            return Encoding.UTF8.GetBytes(DataManager.FixedLengthString("I;" + type + ";" + file, HeaderLength)).Concat(bytes).ToArray();
         }
     }
 }

@@ -21,16 +21,16 @@ namespace GameServer
         private volatile bool roomsRunning;
 
         // Runs under the core's lock (Sync), as every handler
-        internal bool HandleRooms(Session s, MessageStruct m)
+        internal bool HandleRooms(SrvPlayer s, MessageStruct m)
         {
             if (m.Dest == "L")
             {
-                if (s.PlayerId <= 0)
+                if (s.profile.Id <= 0)
                     return true;        // not logged in: no room
                 switch (m.CodeMsg)
                 {
                     case Consts.EV_LOBY_PLAYER_ASK_AVAILABLE_ROOMS:
-                        Reply(s, new MessageStruct { Dest = "L", CodeMsg = Consts.EV_LOBY_AVAILABLE_ROOMS, PlayerTarget = s.PlayerId, i1 = m.i1,
+                        Reply(s, new MessageStruct { Dest = "L", CodeMsg = Consts.EV_LOBY_AVAILABLE_ROOMS, PlayerTarget = s.profile.Id, i1 = m.i1,
                             x = string.Join("|", Rooms.Values.Where(r => (int)r.typeGame == m.i1).Select(RoomData)) });
                         return true;
                     case Consts.EV_LOBY_PLAYER_ASK_TO_CREATE_ROOM:
@@ -57,31 +57,21 @@ namespace GameServer
             // moves go with Dest "S", the table talk (RMT/RMC/RME of MenuBar) with Dest "R"
             if (m.Dest != "S" && m.Dest != "R")
                 return false;
-            SrvRoom r = RoomOf(m.RoomId, s.PlayerId);
-            if (r == null)
+            SrvRoom r;
+            if (!Rooms.TryGetValue(m.RoomId, out r) && !Rooms.TryGetValue(s.RoomId, out r))
                 return true;
             ForRoom(r);
-            if (m.CodeMsg == Consts.EV_ASK_RESEND_MSG)
-            {
-                string text = r.srvGetRoomMessage(m.i1);
-                if (text.Length > 0)
-                    Send(s, text);
-            }
-            else
-            {
-                r.DoMsgGame(m);
-            }
+            r.DoMsgGame(m);
             StartRoomTicker();
             return true;
         }
 
         // A dropped player's seat goes back to a bot; a room with no player left is closed
-        internal void PlayerLeft(Session s)
+        internal void PlayerLeft(SrvPlayer s)
         {
-            if (s.PlayerId <= 0 || SessionOf(s.PlayerId) != null)
-                return;
-            foreach (SrvRoom r in Rooms.Values.Where(x => x.Players.Any(p => p.Id == s.PlayerId)).ToList())
-                LeaveRoom(r, s.PlayerId);
+            SrvRoom r;
+            if (s.profile.Id > 0 && SrvManager.Instance.GetIpPort(s.profile.Id) == "" && Rooms.TryGetValue(s.RoomId, out r))
+                LeaveRoom(r, s.profile.Id);
         }
 
         private void LeaveRoom(SrvRoom r, int playerId)
@@ -91,19 +81,13 @@ namespace GameServer
                 Rooms.Remove(r.room_id);
         }
 
-        private SrvRoom RoomOf(int roomId, int playerId)
+        private void JoinRoom(SrvPlayer s, SrvRoom r, int seat)
         {
-            SrvRoom r;
-            if (Rooms.TryGetValue(roomId, out r))
-                return r;
-            return Rooms.Values.FirstOrDefault(x => x.Players.Any(p => p.Id == playerId && playerId > 0));
-        }
-
-        private void JoinRoom(Session s, SrvRoom r, int seat)
-        {
-            PlayerData me = s.PlayerData ?? new PlayerData { Id = s.PlayerId, NickName = s.NickName };
-            foreach (SrvRoom old in Rooms.Values.Where(x => x != r && x.Players.Any(p => p.Id == me.Id)).ToList())
+            PlayerData me = s.profile;
+            SrvRoom old;
+            if (s.RoomId != r.room_id && Rooms.TryGetValue(s.RoomId, out old))
                 LeaveRoom(old, me.Id);
+            s.RoomId = r.room_id;
 
             // the bot's past messages now name the player who takes its seat
             r.ChangerMsgPlayerId(r.Players[seat - 1].Id, me.Id);
@@ -113,7 +97,7 @@ namespace GameServer
                 PlayerAvatarFileName = me.PlayerAvatarFileName, PlayerCountryCode = me.PlayerCountryCode, PlayerLevels = me.PlayerLevels
             };
             if (r.MasterId <= 0)
-                r.MasterId = me.Id;
+                r.MasterId = r.FindNewMasterId();
             ForRoom(r);
             Reply(s, new MessageStruct { Dest = "L", CodeMsg = Consts.EV_LOBY_ROOM_JOINED, PlayerTarget = me.Id,
                 i1 = r.room_id, i2 = r.isGameStarted ? 1 : 0, i3 = r.MasterId, x = RoomData(r) });

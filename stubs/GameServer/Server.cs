@@ -1,7 +1,9 @@
 // The plain stand-in of the game's server: not the game's server, not rebuilt. It keeps only what
 // clients tell it and answers each request with the reply the client code waits for.
-// This file: listeners (WatsonTcp text 52520 / images 52525, websocket-sharp ws://localhost:8080/WS),
-// sessions, the dispatcher and Reply/SendTo. Rooms.cs and Social.cs hold the lobby and social parts.
+// This file: listeners (the project's NetworkServer for text, WatsonTcp images, websocket-sharp
+// ws://localhost:8080/WS relayed to the text listener), the connected players (the project's
+// SrvPlayer in SrvManager.list_players), the dispatcher and Reply. Rooms.cs and Social.cs hold the
+// lobby and social parts.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,35 +18,20 @@ using WebSocketSharp.Server;
 
 namespace GameServer
 {
-    // One client connection (TCP text channel, or the WebGL websocket)
-    public class Session
-    {
-        public string IpPort;
-        public int PlayerId;
-        public string NickName = "";
-        public PlayerData PlayerData;
-        public string Scene = "";
-        internal Server.WsSession Ws;
-    }
-
     public partial class Server
     {
         public const string Ip = "127.0.0.1";
-        public const int PortText = 52520;
-        public const int PortImages = 52525;
         public const int HttpPort = 8080;
 
-        // Clients older than this version get FSRVERS (the client sends DataManager.GameVersionClient)
-        public int RequiredVersion = 200;
-
         internal readonly object Sync = new object();
-        internal readonly Dictionary<string, Session> Sessions = new Dictionary<string, Session>();
         internal readonly Dictionary<int, PlayerData> Players = new Dictionary<int, PlayerData>();
         internal readonly Dictionary<int, List<GameStats>> Stats = new Dictionary<int, List<GameStats>>();
 
-        private WatsonTcpServer txt;
         private WatsonTcpServer img;
         private HttpServer http;
+
+        // The connected players, one a connection (profile.Id 0 until logged in)
+        internal static List<SrvPlayer> Online => SrvManager.Instance.list_players;
 
         public static Server Start(string dataDir)
         {
@@ -54,24 +41,24 @@ namespace GameServer
 
             Server srv = new Server();
             srv.LoadPlayers();
+            SrvManager.Instance = new SrvManager();
 
-            srv.txt = new WatsonTcpServer(Ip, PortText);
-            srv.txt.Events.ClientConnected += (o, e) => srv.Connected(e.IpPort, null);
-            srv.txt.Events.ClientDisconnected += (o, e) => srv.Disconnected(e.IpPort);
-            srv.txt.Events.MessageReceived += (o, e) => srv.Received(e.IpPort, Encoding.UTF8.GetString(e.Data));
-            srv.txt.Start();
+            string txt = NetworkServer.NetworkTCP_start();
+            NetworkServer.server.Events.ClientConnected += (o, e) => srv.Connected(e.IpPort);
+            NetworkServer.server.Events.ClientDisconnected += (o, e) => srv.Disconnected(e.IpPort);
+            NetworkServer.server.Events.MessageReceived += (o, e) => srv.Received(e.IpPort, Encoding.UTF8.GetString(e.Data));
 
-            srv.img = new WatsonTcpServer(Ip, PortImages);
+            srv.img = new WatsonTcpServer(Ip, NetworkClient.SERVER_PORT_IMG);
             srv.img.Events.MessageReceived += (o, e) => srv.ImageReceived(e.Data);
             srv.img.Start();
 
             // Port 8080 serves the websocket /WS and the geo-IP GET /geo/<ip> (GeoIp.cs)
             srv.http = new HttpServer(IPAddress.Loopback, HttpPort);
-            srv.http.AddWebSocketService<WsSession>("/WS", b => b.Srv = srv);
+            srv.http.AddWebSocketService<WsSession>("/WS");
             srv.http.OnGet += (o, e) => srv.GeoIp(e);
             srv.http.Start();
 
-            Console.WriteLine("Stand-in server listening on " + Ip + ":" + PortText + " / " + PortImages + ", " + HttpPort + " (ws /WS, http /geo/)");
+            Console.WriteLine("Stand-in server listening on " + txt + " / " + NetworkClient.SERVER_PORT_IMG + ", " + HttpPort + " (ws /WS, http /geo/)");
             return srv;
         }
 
@@ -80,7 +67,7 @@ namespace GameServer
             StopRooms();
             http.Stop();
             img.Stop();
-            txt.Stop();
+            NetworkServer.server.Stop();
         }
 
         // Players and stats kept with the project's SrvPlayer files, seeded with its test players
@@ -107,11 +94,11 @@ namespace GameServer
             }
         }
 
-        private void Connected(string ipPort, WsSession ws)
+        private void Connected(string ipPort)
         {
             lock (Sync)
             {
-                Sessions[ipPort] = new Session { IpPort = ipPort, Ws = ws };
+                Online.Add(new SrvPlayer { IpPort = ipPort });
             }
         }
 
@@ -119,10 +106,10 @@ namespace GameServer
         {
             lock (Sync)
             {
-                Session s;
-                if (!Sessions.TryGetValue(ipPort, out s))
+                SrvPlayer s = Online.Find(x => x.IpPort == ipPort);
+                if (s == null)
                     return;
-                Sessions.Remove(ipPort);
+                Online.Remove(s);
                 PlayerLeft(s);
             }
         }
@@ -137,8 +124,8 @@ namespace GameServer
                     continue;   // e.g. the websocket client's greeting
                 lock (Sync)
                 {
-                    Session s;
-                    if (!Sessions.TryGetValue(ipPort, out s))
+                    SrvPlayer s = Online.Find(x => x.IpPort == ipPort);
+                    if (s == null)
                         return;
                     try
                     {
@@ -152,27 +139,16 @@ namespace GameServer
             }
         }
 
-        private void Dispatch(Session s, MessageStruct m)
+        private void Dispatch(SrvPlayer s, MessageStruct m)
         {
             if (HandleRooms(s, m)) return;
             if (HandleSocial(s, m)) return;
             HandleAccounts(s, m);
         }
 
-        internal void Reply(Session s, MessageStruct m)
+        internal void Reply(SrvPlayer s, MessageStruct m)
         {
-            Send(s, m.Serialize());
-        }
-
-        internal void SendTo(int playerId, MessageStruct m)
-        {
-            foreach (Session s in Sessions.Values.Where(x => x.PlayerId == playerId && playerId > 0).ToList())
-                Reply(s, m);
-        }
-
-        internal Session SessionOf(int playerId)
-        {
-            return Sessions.Values.FirstOrDefault(x => x.PlayerId == playerId && playerId > 0);
+            NetworkServer.SendStrMsg(s.IpPort, m.Serialize());
         }
 
         internal PlayerData PlayerByNick(string nick)
@@ -180,74 +156,38 @@ namespace GameServer
             return Players.Values.FirstOrDefault(p => string.Equals(p.NickName, nick, StringComparison.OrdinalIgnoreCase));
         }
 
-        private void Send(Session s, string data)
+        // Drops a connection: FSDISCONNECT, then the connection closes
+        internal void Drop(SrvPlayer s)
         {
-            try
-            {
-                if (s.Ws != null)
-                    s.Ws.SendText(data);
-                else
-                    txt.Send(s.IpPort, data);
-            }
-            catch (Exception e)
-            {
-                Console.WriteLine("Stand-in server: send to " + s.IpPort + " failed: " + e.Message);
-            }
-        }
-
-        private void SendBytes(Session s, byte[] data)
-        {
-            try
-            {
-                if (s.Ws != null)
-                    s.Ws.SendBytes(data);
-                else
-                    txt.Send(s.IpPort, data);
-            }
-            catch (Exception e)
-            {
-                Console.WriteLine("Stand-in server: send to " + s.IpPort + " failed: " + e.Message);
-            }
-        }
-
-        // Drops a session: FSDISCONNECT, then the connection closes
-        internal void Drop(Session s)
-        {
-            Reply(s, new MessageStruct { Dest = "F", CodeMsg = Consts.EV_PROFILE_SERVER_DISCONNECT_PLAYER, PlayerTarget = s.PlayerId });
-            Sessions.Remove(s.IpPort);
+            Reply(s, new MessageStruct { Dest = "F", CodeMsg = Consts.EV_PROFILE_SERVER_DISCONNECT_PLAYER, PlayerTarget = s.profile.Id });
+            Online.Remove(s);
             PlayerLeft(s);
             // closed a moment later, so that FSDISCONNECT is read before the connection ends
-            Task.Delay(200).ContinueWith(t =>
-            {
-                if (s.Ws != null)
-                    s.Ws.Close();
-                else
-                    txt.DisconnectClient(s.IpPort);
-            });
+            Task.Delay(200).ContinueWith(t => { lock (Sync) NetworkServer.server.DisconnectClient(s.IpPort); });
         }
 
-        // The WebGL path: one websocket-sharp session per client, same messages as the TCP channel
+        // The WebGL path: each websocket is relayed to the text listener, as one more TCP client, so
+        // that NetworkServer.SendStrMsg reaches its player as any other
         internal class WsSession : WebSocketBehavior
         {
-            internal Server Srv;
-            private bool noted;
+            private WatsonTcpClient tcp;
 
             // Nothing waits in OnOpen: a message coming in while it runs makes websocket-sharp call
-            // Delegate.BeginInvoke (not on .NET), which drops the connection. Noted at its first message.
-            protected override void OnClose(CloseEventArgs e) { Srv.Disconnected("ws:" + ID); }
+            // Delegate.BeginInvoke (not on .NET), which drops the connection. Relayed from its first message.
+            protected override void OnClose(CloseEventArgs e) { tcp?.Disconnect(); }
             protected override void OnMessage(MessageEventArgs e)
             {
-                if (!noted)
+                if (tcp == null)
                 {
-                    noted = true;
-                    Srv.Connected("ws:" + ID, this);
+                    tcp = new WatsonTcpClient(Ip, NetworkClient.SERVER_PORT_TXT);
+                    // pictures ("I" then the header, as NetworkClient reads them) go as bytes, messages as text
+                    tcp.Events.MessageReceived += (o, m) => { if (m.Data[0] == 'I') Send(m.Data); else Send(Encoding.UTF8.GetString(m.Data)); };
+                    tcp.Events.ServerDisconnected += (o, d) => Context.WebSocket.Close();
+                    tcp.Connect();
                 }
                 if (e.IsText)
-                    Srv.Received("ws:" + ID, e.Data);
+                    tcp.Send(e.Data);
             }
-            internal void SendText(string data) { Send(data); }
-            internal void SendBytes(byte[] data) { Send(data); }
-            internal void Close() { Sessions.CloseSession(ID); }
         }
     }
 }

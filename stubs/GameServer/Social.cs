@@ -34,7 +34,7 @@ namespace GameServer
         }
 
         // Runs under the core's lock (Sync), as every handler
-        internal bool HandleSocial(Session s, MessageStruct m)
+        internal bool HandleSocial(SrvPlayer s, MessageStruct m)
         {
             switch (m.CodeMsg)
             {

@@ -13,9 +13,15 @@ namespace net.galvevel
     
     static class NetworkServer
     {
+        public static WatsonTcpServer server;
+
+        // Listens on the text port of this machine (its clients reach it with IP= of ConfigFun52a.ini)
         public static string NetworkTCP_start()
         {
-            return "";
+            string ip = "127.0.0.1";
+            server = new WatsonTcpServer(ip, NetworkClient.SERVER_PORT_TXT);
+            server.Start();
+            return ip + ":" + NetworkClient.SERVER_PORT_TXT;
         }
 
         // -------------------------------
@@ -24,6 +30,11 @@ namespace net.galvevel
 
         public static void SendStrMsg(string ip, string s)
         {
+            // The client reads a message's first letter: nothing to say is not sent
+            if (s.Length > 0)
+            {
+                server.Send(ip, s);
+            }
         }
     }
 }

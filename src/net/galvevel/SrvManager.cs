@@ -13,9 +13,8 @@ namespace net.galvevel
 
 		public string GetIpPort(int userId)
 		{
-
-			return "";
-
+			SrvPlayer p = list_players.Find(x => x.profile.Id == userId);
+			return p == null ? "" : p.IpPort;
 		}
 
 	}

@@ -1262,7 +1262,6 @@ namespace net.galvevel
             else if (m.CodeMsg == "GARM")
             {
                 string er = srvGetRoomMessage(m.i1);
-                EventTime = 0;
                 SendStrMsgToPlayer(m.PlayerSender, er);
             }
             else if (m.CodeMsg == "PAPC")
