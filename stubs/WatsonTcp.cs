@@ -239,7 +239,7 @@ namespace WatsonTcp
         }
     }
 
-    public class WatsonTcpServer : IDisposable
+    public class WatsonTcpServer
     {
         private class Connection
         {
@@ -255,8 +255,6 @@ namespace WatsonTcp
         private volatile bool _listening;
 
         public WatsonTcpServerEvents Events { get; } = new WatsonTcpServerEvents();
-
-        public bool IsListening => _listening;
 
         // ip: an address, "localhost", or null/""/"*"/"+" for every interface.
         public WatsonTcpServer(string ip, int port)
@@ -350,11 +348,6 @@ namespace WatsonTcp
             {
                 DisconnectClient(ipPort);
             }
-        }
-
-        public void Dispose()
-        {
-            Stop();
         }
     }
 }

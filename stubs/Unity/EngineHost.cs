@@ -44,7 +44,7 @@ namespace UnityEngine
         /// </summary>
         public static void Frame(float deltaTime)
         {
-            Time.deltaTime = Time.unscaledDeltaTime = deltaTime;
+            Time.deltaTime = deltaTime;
             Time.time += deltaTime;
             Time.frameCount++;
             keysDown.Clear();
@@ -95,7 +95,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear();
             placeholders.Clear(); loaded.Clear(); pendingKeys.Clear(); keysDown.Clear();
             LeanTween.Clear();
-            Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0;
+            Time.time = Time.deltaTime = 0;
             Time.frameCount = 0;
         }
 
@@ -301,7 +301,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, root = routine };
+            var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             coroutines.Add(co);
             Step(co);

@@ -60,7 +60,6 @@ namespace UnityEngine
         internal bool dontDestroy;
         readonly Transform tr;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -166,8 +165,6 @@ namespace UnityEngine
     {
         /// <summary>Runs at once to its first yield; stops when its object is deactivated or destroyed.</summary>
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
-        public void StopCoroutine(Coroutine routine) => EngineHost.StopCoroutines(this, c => c == routine);
-        public void StopCoroutine(IEnumerator routine) => EngineHost.StopCoroutines(this, c => c.root == routine);
         public void StopAllCoroutines() => EngineHost.StopCoroutines(this, c => true);
     }
 }

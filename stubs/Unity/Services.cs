@@ -12,7 +12,7 @@ namespace UnityEngine
     /// <summary>Set by EngineHost.Frame.</summary>
     public static class Time
     {
-        public static float time, deltaTime, unscaledDeltaTime;
+        public static float time, deltaTime;
         public static int frameCount;
     }
 
@@ -20,7 +20,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.Out.WriteLine(message);
-        public static void LogWarning(object message) => Console.Out.WriteLine(message);
         public static void LogError(object message) => Console.Out.WriteLine(message);
         /// <summary>The exception and its stack, without the stand-in's reflection frames.</summary>
         public static void LogException(Exception exception) =>
@@ -33,8 +32,6 @@ namespace UnityEngine
     {
         OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17
     }
-
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
     public enum SystemLanguage
     {
@@ -58,9 +55,6 @@ namespace UnityEngine
             get { string p = Path.Combine(Directory.GetCurrentDirectory(), "persistent"); Directory.CreateDirectory(p); return p; }
         }
         public static SystemLanguage systemLanguage = SystemLanguage.English;
-        public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static string version = "1.0";
-        public static int targetFrameRate = -1;
         /// <summary>Calls EngineHost.QuitRequested.</summary>
         public static void Quit() => EngineHost.QuitRequested?.Invoke();
         public static void OpenURL(string url) { }
@@ -99,7 +93,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal int resumeFrame, eofFrame = -1;
@@ -155,12 +148,8 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, value);
-        public static void SetString(string key, string value) => Set(key, value ?? "");
         public static int GetInt(string key, int defaultValue = 0) => Get(key) is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => Get(key) is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Get(key) is string s ? s : defaultValue;
-        public static bool HasKey(string key) => Get(key) != null;
-        public static void DeleteKey(string key) { lock (gate) { All().Remove(key); Save(); } }
         public static void DeleteAll() { lock (gate) { All().Clear(); Save(); } }
         public static void Save()
         {
