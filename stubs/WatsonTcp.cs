@@ -1,5 +1,5 @@
 // Small working replacement of WatsonTcp, not served by any registry; written from its callers
-// (src/net/galvevel/NetworkClient.cs and the stand-in server stubs/GameServer).
+// (src/net/galvevel/NetworkClient.cs, NetworkServer.cs and the stand-in server stubs/GameServer).
 // Real TCP; each message is one frame: 4-byte big-endian payload length, then the payload.
 // Events fire on the connection's worker thread, in the order the frames arrive.
 using System;
@@ -239,7 +239,7 @@ namespace WatsonTcp
         }
     }
 
-    public class WatsonTcpServer : IDisposable
+    public class WatsonTcpServer
     {
         private class Connection
         {
@@ -255,8 +255,6 @@ namespace WatsonTcp
         private volatile bool _listening;
 
         public WatsonTcpServerEvents Events { get; } = new WatsonTcpServerEvents();
-
-        public bool IsListening => _listening;
 
         // ip: an address, "localhost", or null/""/"*"/"+" for every interface.
         public WatsonTcpServer(string ip, int port)
@@ -350,11 +348,6 @@ namespace WatsonTcp
             {
                 DisconnectClient(ipPort);
             }
-        }
-
-        public void Dispose()
-        {
-            Stop();
         }
     }
 }
