@@ -109,6 +109,44 @@ public class OnlineTests
         }
     }
 
+    // With no room open the lobby lists none; in the room created, a player takes a bot's seat, then
+    // leaves it to a bot: the creator's screen follows each and plays on.
+    [Fact]
+    public void FollowsASeatThatChangesHands()
+    {
+        f.Srv.RoomSpeed = 40;
+        System.IO.TextWriter stdout = System.Console.Out;
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        System.IO.TextWriter shared = System.IO.TextWriter.Synchronized(log);     // the server's threads write too
+        System.Func<string> text = () => { lock (shared) return log.ToString(); };
+        try
+        {
+            f.SignUp("Omar5", "5555");
+            System.Console.SetOut(shared);
+            Host.Run("call MenuManager.GoLobby " + (int)GameCode.gameLeekhaJD);
+            Assert.True(ServerFixture.Until(() => text().Contains("Nb Rooms= ")));
+            Assert.Contains("Nb Rooms= 0", text());
+            Host.Run("call Lobby.OnCreateRoomButtonClicked");
+            Assert.True(ServerFixture.Until(() => GameManager.Instance != null && text().Contains("Card 1.")));
+            int roomId = ProfileManager.room_id;
+            using (WatsonTcpClient other = Other("TEST_006"))
+            {
+                Assert.True(ServerFixture.Until(() => f.Read(() => SrvManager.Instance.GetIpPort(6) != "")));
+                other.Send(new MessageStruct { Dest = "L", CodeMsg = "LCAJR", PlayerSender = 6, i2 = roomId, i3 = 3 }.Serialize());
+                Assert.True(ServerFixture.Until(() => text().Contains(".TEST_006: ")), "his card");
+            }
+            int left = text().Length;
+            Assert.True(ServerFixture.Until(() => text().Substring(left).Contains(".Auto 3: ")), "the bot's card");
+            Assert.Equal(-3, PlayerHand.Instance.First(h => h.playerName == "Auto 3").userId);
+            Assert.DoesNotContain("Exception", text());
+        }
+        finally
+        {
+            System.Console.SetOut(stdout);
+            f.Srv.RoomSpeed = 1;
+        }
+    }
+
     [Fact]
     public void ShowsTheLeaderboardWithEachFilter()
     {

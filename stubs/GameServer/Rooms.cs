@@ -77,6 +77,7 @@ namespace GameServer
         private void LeaveRoom(SrvRoom r, int playerId)
         {
             r.DisconnectPlayer(playerId);
+            TellRoom(r, r.listMessage[r.listMessage.Count - 1]);   // its PDC: a bot takes the seat
             if (r.GetNbPlayers() == 0)
                 Rooms.Remove(r.room_id);
         }
@@ -90,7 +91,8 @@ namespace GameServer
             s.RoomId = r.room_id;
 
             // the bot's past messages now name the player who takes its seat
-            r.ChangerMsgPlayerId(r.Players[seat - 1].Id, me.Id);
+            int bot = r.Players[seat - 1].Id;
+            r.ChangerMsgPlayerId(bot, me.Id);
             r.Players[seat - 1] = new PlayerData
             {
                 Id = me.Id, NickName = me.NickName, IP_port = s.IpPort, PlayerAvatarType = me.PlayerAvatarType,
@@ -98,9 +100,23 @@ namespace GameServer
             };
             if (r.MasterId <= 0)
                 r.MasterId = r.FindNewMasterId();
-            ForRoom(r);
+            TellRoom(r, new MessageStruct { Dest = QE.PTYPE_R, CodeMsg = Consts.EV_PLAYER_CONNECT, PlayerSender = QE.SERVER_ID,
+                i1 = bot, i2 = me.Id, i3 = r.MasterId, s1 = me.NickName, s3 = me.PlayerAvatarFileName });
             Reply(s, new MessageStruct { Dest = "L", CodeMsg = Consts.EV_LOBY_ROOM_JOINED, PlayerTarget = me.Id,
                 i1 = r.room_id, i2 = r.isGameStarted ? 1 : 0, i3 = r.MasterId, x = RoomData(r) });
+        }
+
+        // A seat changes hands (m.i1 to m.i2): the room's other players are told at once, as its
+        // past messages are rewritten with the new id (GARM's lists blank the PDC)
+        private static void TellRoom(SrvRoom r, MessageStruct m)
+        {
+            ForRoom(r);
+            m.RoomId = r.room_id;
+            foreach (PlayerData p in r.Players)
+            {
+                if (p.Id != m.i2)
+                    r.SendStrMsgToPlayer(p.Id, m.Serialize());
+            }
         }
 
         private static string RoomData(SrvRoom r)

@@ -192,6 +192,10 @@ namespace net.galvevel
         // Online: a message is played once; the room starts again from 1 at its HE
         bool isNewRoomMessage(MessageStruct m)
         {
+            if (m.CodeMsg == Consts.EV_PLAYER_CONNECT || m.CodeMsg == Consts.EV_PLAYER_DISCONNECT)
+            {
+                return true;    // a seat changing hands, sent by the server when it happens, outside the room's numbering
+            }
             if (isWaitingHandEnd)
             {
                 if (m.CodeMsg != Consts.EV_HAND_END || m.handNo != handNo)
@@ -283,8 +287,9 @@ namespace net.galvevel
                 case Consts.EV_PLAYER_AUTO:
                     Log.w(SeatName(getPlayerNumber(m.i1)) + (m.s1 == "Y" ? " plays again" : " is played automatically"), 3);
                     break;
+                case Consts.EV_PLAYER_CONNECT:
                 case Consts.EV_PLAYER_DISCONNECT:
-                    PlayerDisconnect(m);
+                    SeatChanged(m);
                     break;
                 case Consts.EV_ROOM_MSG_EMOJ:
                     MenuBar.Instance.PlayEmojMessage(m.i1, m.PlayerSender, m.PlayerTarget);
@@ -633,8 +638,9 @@ namespace net.galvevel
             Log.w(SeatName(seat) + " draws " + (seat == 4 ? m.s1 : "a card"), 3);
         }
 
-        // A player left: a bot (id i2) takes his seat
-        void PlayerDisconnect(MessageStruct m)
+        // A seat changes hands, told by the server as it happens: i2 (named s1) takes the seat of i1,
+        // a bot a leaver's (PDC) or a player a bot's (PC, his avatar in s3)
+        void SeatChanged(MessageStruct m)
         {
             int seat = getPlayerNumber(m.i1);
             if (seat == 0)
@@ -642,7 +648,7 @@ namespace net.galvevel
                 return;
             }
             DataManager.Masterplayer_id = m.i3;
-            PlayerHand.Instance[seat - 1].SetPlayerTag(seat, m.s1, m.i2, "Auto");
+            PlayerHand.Instance[seat - 1].SetPlayerTag(seat, m.s1, m.i2, m.i2 > 0 ? m.s3 : "Auto");
             for (int k = 0; k < 4; k++)
             {
                 if (seatIds[k] == m.i1)
@@ -650,7 +656,7 @@ namespace net.galvevel
                     seatIds[k] = m.i2;
                 }
             }
-            Log.w("Player " + m.i1 + " left, " + m.s1 + " plays for him", 3);
+            Log.w(SeatName(seat) + " takes the seat of player " + m.i1, 3);
         }
 
         //================================================ Player's moves ============

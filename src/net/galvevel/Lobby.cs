@@ -123,10 +123,8 @@ namespace net.galvevel
 	    	// avez la lsite de la room
 	    	if (Msg.CodeMsg == "LAR")
 	    	{
-	    		// The room list arrives as '|'-separated records; with StringSplitOptions.None an
-	    		// empty payload still gives one empty record, so at least one room entry is always
-	    		// added.
-	    		string[] strSplit = Msg.x.Split(new string[] { "|" }, System.StringSplitOptions.None);
+	    		// The room list arrives as '|'-separated records; an empty payload is no room.
+	    		string[] strSplit = Msg.x.Split(new string[] { "|" }, System.StringSplitOptions.RemoveEmptyEntries);
 	    		Log.w("****** Nb Rooms= " + strSplit.Length.ToString(), 2);
 
 				listAvailableRooms.Clear();
