@@ -141,7 +141,7 @@ namespace UnityEngine
                     else
                     {
                         if (b.awoken && b.enabledValue) Call(b, "OnDisable");
-                        if (b is MonoBehaviour mb) StopCoroutines(mb, x => true);
+                        if (b is MonoBehaviour mb) StopCoroutines(mb);
                     }
                 }
         }
@@ -228,7 +228,7 @@ namespace UnityEngine
                     foreach (Component c in o.components.ToArray())
                     {
                         if (c is Behaviour b && b.awoken && !b.destroyed) Call(b, "OnDestroy");
-                        if (c is MonoBehaviour mb) StopCoroutines(mb, x => true);
+                        if (c is MonoBehaviour mb) StopCoroutines(mb);
                     }
                 g.transform.parentT?.children.Remove(g.transform);
                 g.transform.parentT = null;
@@ -251,7 +251,7 @@ namespace UnityEngine
                     if (b.enabledValue && c.go.activeInHierarchy) Call(b, "OnDisable");
                     Call(b, "OnDestroy");
                 }
-                if (c is MonoBehaviour mb) StopCoroutines(mb, x => true);
+                if (c is MonoBehaviour mb) StopCoroutines(mb);
                 c.go.components.Remove(c);
                 c.destroyed = true;
             }
@@ -308,10 +308,10 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in coroutines.ToArray())
-                if (c.owner == (object)owner && which(c)) { c.done = true; coroutines.Remove(c); }
+                if (c.owner == (object)owner) { c.done = true; coroutines.Remove(c); }
         }
 
         static void Step(Coroutine co)

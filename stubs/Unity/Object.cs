@@ -165,6 +165,6 @@ namespace UnityEngine
     {
         /// <summary>Runs at once to its first yield; stops when its object is deactivated or destroyed.</summary>
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
-        public void StopAllCoroutines() => EngineHost.StopCoroutines(this, c => true);
+        public void StopAllCoroutines() => EngineHost.StopCoroutines(this);
     }
 }

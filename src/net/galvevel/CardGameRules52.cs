@@ -333,6 +333,12 @@ namespace net.galvevel
             return last == "WF" || (last.Length == 2 && last[0] != 'W' && last[1] == 'T');
         }
 
+        /// <summary>The cards a card played gives the next player to draw: 4 for a +4, 2 for a +2.</summary>
+        public static int getUnoCardsToPick(string code)
+        {
+            return (code == "WF") ? 4 : isUnoPenaltyCard(code) ? 2 : 0;
+        }
+
         /// <summary>A +2 takes a +2 or a +4 on it, a +4 only a +4; else the player draws.</summary>
         public static bool isUnoPenaltyPlayable(string last, string code)
         {

@@ -540,9 +540,9 @@ namespace net.galvevel
             hand.removeFromHand(m.s1, m.i1);
             getEntityById(m.s1).ChangeParent(DataManager.typeGame == GameCode.gameUno ? GO_Table : GO_TablePlayers[seat - 1], "table");
             Log.w("Card " + SeatName(seat) + ": " + m.s1, 3);
-            if (DataManager.typeGame == GameCode.gameUno && CardGameRules52.isUnoPenaltyCard(m.s1))
+            if (DataManager.typeGame == GameCode.gameUno)
             {
-                unoCardsToPick += (m.s1 == "WF") ? 4 : 2;
+                unoCardsToPick += CardGameRules52.getUnoCardsToPick(m.s1);
             }
 
             if (DataManager.typeGame == GameCode.gameUno && hand.hand.Count == 0)

@@ -686,7 +686,7 @@ namespace net.galvevel
                 {
                     list_cards_in_table.Add(m.s1);
                     CG.ChangeLastPlayedCard(m.s1);
-                    CG.AddUnoCardToPick(m.s1 == "WF" ? 4 : m.s1.EndsWith("T") ? 2 : 0); // the card played, a player's choice too
+                    CG.AddUnoCardToPick(CardGameRules52.getUnoCardsToPick(m.s1)); // the card played, a player's choice too
                     switch (m.s1)
                     {
                         case QE.C_BR:
