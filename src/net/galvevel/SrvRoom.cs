@@ -257,7 +257,6 @@ namespace net.galvevel
             {
                 deltaTime = GetDeltaTime();
             }
-            lastEventTime = DateTime.Now;
             if (!isReady || isRoomInPause)
             {
                 return;
@@ -1262,6 +1261,7 @@ namespace net.galvevel
             else if (m.CodeMsg == "GARM")
             {
                 string er = srvGetRoomMessage(m.i1);
+                EventTime = 0;
                 SendStrMsgToPlayer(m.PlayerSender, er);
             }
             else if (m.CodeMsg == "PAPC")
