@@ -59,6 +59,15 @@ public static class Host
         pendingScene = null;
     }
 
+    /// <summary>Runs as the Android player, whose Config reads the run folder's settings (IP=127.0.0.1) in Application.persistentDataPath.</summary>
+    public static void Android()
+    {
+        EngineHost.Platform = RuntimePlatform.Android;
+        string ini = Path.Combine(Application.persistentDataPath, "ConfigFun52a.ini");
+        if (!File.Exists(ini))
+            File.Copy("ConfigFun52a.ini", ini);
+    }
+
     // The project's static fields go back to their values when the host was first touched
     // (a module initializer of the tests touches it first); collections and plain objects anew.
     static readonly Dictionary<FieldInfo, object> statics = Snapshot();

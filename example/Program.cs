@@ -1,9 +1,10 @@
-// The start: dotnet run --project example -- [--fresh] [--realtime] [--webgl] SCENE [lines...]
+// The start: dotnet run --project example -- [--fresh] [--realtime] [--webgl] [--android] SCENE [lines...]
 // Loads SCENE as Unity would, then plays the user's lines (from the arguments, else standard
 // input): click OBJECT, call Component.Method [ARG], type OBJECT TEXT, key KEYCODE, wait SECONDS,
 // show OBJECT. --fresh starts with this machine's saved state (config, prefs, data) wiped;
 // --realtime paces the frames to the wall clock (online runs: the server answers in real time);
-// --webgl runs as the WebGL player (the client then reaches the server over its websocket).
+// --webgl runs as the WebGL player (the client then reaches the server over its websocket);
+// --android runs as the Android player (its settings and data under Application.persistentDataPath).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,10 +16,11 @@ public static class Program
         bool fresh = args.Contains("--fresh");
         Host.RealTime = args.Contains("--realtime");
         bool webgl = args.Contains("--webgl");
-        var rest = args.Where(a => a != "--fresh" && a != "--realtime" && a != "--webgl").ToList();
+        bool android = args.Contains("--android");
+        var rest = args.Where(a => a != "--fresh" && a != "--realtime" && a != "--webgl" && a != "--android").ToList();
         if (rest.Count == 0 || !Scenes.Tables.ContainsKey(rest[0]))
         {
-            Console.Error.WriteLine("usage: dotnet run --project example -- [--fresh] [--realtime] [--webgl] SCENE [lines...]\nscenes: " + string.Join(", ", Scenes.BuildOrder));
+            Console.Error.WriteLine("usage: dotnet run --project example -- [--fresh] [--realtime] [--webgl] [--android] SCENE [lines...]\nscenes: " + string.Join(", ", Scenes.BuildOrder));
             return 2;
         }
         IEnumerable<string> lines = rest.Skip(1);
@@ -28,6 +30,8 @@ public static class Program
         Host.Start(null, fresh);
         if (webgl)
             UnityEngine.EngineHost.Platform = UnityEngine.RuntimePlatform.WebGLPlayer;
+        if (android)
+            Host.Android();
         Host.LoadScene(rest[0]);
         Host.Wait(0.1f);
         foreach (string line in lines)

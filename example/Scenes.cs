@@ -225,6 +225,7 @@ Canvas
     Icon Button Gallery: Button
     Icon Button Modern: Button
     Icon Button BD: Button
+  ShareButton: Button Share
   SoundButton: Button Image
     Text: Text
   BtnLanguage +Langs

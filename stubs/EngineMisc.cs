@@ -1,15 +1,21 @@
 // Stand-ins for device and service plugins the scripts import (NativeGallery, NativeCamera, Unity Analytics,
-// SimpleFileBrowser, UnityEngine.Video, UnityEngine.Networking): plain, not the packages. No picture is ever chosen.
+// SimpleFileBrowser, UnityEngine.Video, UnityEngine.Networking): plain, not the packages. The album is
+// the folder Gallery of the run folder; the camera sees nothing (its picture is blank).
 using System;
+using System.IO;
+using System.Linq;
 
 public static class NativeGallery
 {
     public enum Permission { Denied = 0, Granted = 1, ShouldAsk = 2 }
 
-    /// <summary>No gallery here: the callback gets a null path (nothing chosen).</summary>
+    /// <summary>The callback gets the path of the album's first picture by name, null when it holds none (nothing chosen).</summary>
     public static Permission GetImageFromGallery(Action<string> callback, string title = "", string mime = "image/*")
     {
-        callback?.Invoke(null);
+        string album = Path.Combine(Directory.GetCurrentDirectory(), "Gallery");
+        string[] pictures = { ".png", ".jpg", ".jpeg" };
+        callback?.Invoke(!Directory.Exists(album) ? null : Directory.GetFiles(album)
+            .Where(f => pictures.Contains(Path.GetExtension(f).ToLowerInvariant())).OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault());
         return Permission.Granted;
     }
 }
@@ -18,10 +24,12 @@ public static class NativeCamera
 {
     public enum Permission { Denied = 0, Granted = 1, ShouldAsk = 2 }
 
-    /// <summary>No camera here: the callback gets a null path (no picture taken).</summary>
+    /// <summary>The callback gets the path of the blank picture the camera takes here, written in the player's folder.</summary>
     public static Permission TakePicture(Action<string> callback, int maxSize = -1)
     {
-        callback?.Invoke(null);
+        string path = Path.Combine(UnityEngine.Application.persistentDataPath, "Camera.png");
+        File.WriteAllBytes(path, new UnityEngine.Texture2D(480, 640).EncodeToPNG());
+        callback?.Invoke(path);
         return Permission.Granted;
     }
 }

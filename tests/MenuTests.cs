@@ -1,5 +1,6 @@
 // Issue 5's jobs (Loading, Menu, Help) run as the example starts them, without the stand-in server.
 using System.IO;
+using System.Linq;
 using net.galvevel;
 using UnityEngine;
 using Xunit;
@@ -187,5 +188,33 @@ public class MenuTests
         Assert.Contains("Game msg EV_HAND_BEGIN no=1", log.ToString());
         Assert.Contains("Game msg EV_CARD_DISTRIBUTION no=2", log.ToString());
         Assert.Equal(13, PlayerHand.Instance[3].hand.Count);
+    }
+
+    // Issue 17: on the Android player the Menu's Share button hands the subject and text to Android's share sheet.
+    [Fact]
+    public void SharesTheGameThroughAndroid()
+    {
+        string dir = Fresh("share");
+        File.AppendAllText(Path.Combine(dir, "ConfigFun52a.ini"), "Lang=EN\nConditionsAccept=Yes\n");
+        var log = new StringWriter();
+        TextWriter console = System.Console.Out;
+        try
+        {
+            Host.Android();
+            Host.LoadScene("Menu");
+            Host.Wait(0.2f);
+            System.Console.SetOut(log);
+            Host.Run("call Share.ShareText");
+        }
+        finally
+        {
+            System.Console.SetOut(console);
+            EngineHost.Platform = RuntimePlatform.LinuxPlayer;
+        }
+        string[] calls = log.ToString().Split('\n').Select(l => l.TrimEnd()).Where(l => l.StartsWith("[android] ")).ToArray();
+        Assert.Contains("[android] android.content.Intent.putExtra(EXTRA_SUBJECT, Come and play cards with me!)", calls);
+        Assert.Contains("[android] android.content.Intent.putExtra(EXTRA_TEXT, Play 400, Tarneeb and Leekha with me online.)", calls);
+        Assert.Contains("[android] android.content.Intent.createChooser(android.content.Intent, Card games)", calls);
+        Assert.Equal("[android] currentActivity.startActivity(createChooser)", calls.Last());
     }
 }

@@ -250,6 +250,53 @@ public class ServerTests
         Assert.True(ServerFixture.Until(() => File.Exists(Path.Combine(f.Dir, "Data", "Flag", ProfileManager.player.profile.PlayerCountryCode + ".png"))));
     }
 
+    // Issue 17: on the Android player the user's picture comes from the album (the run folder's
+    // Gallery) or the camera, scaled to 128x196, and reaches the server as P_<id>.png.
+    [Fact]
+    public void ChangesThePictureFromTheGalleryAndTheCameraOnAndroid()
+    {
+        int id = f.SignUp("Rami77", "7777");
+        Texture2D photo = new Texture2D(30, 40);   // its bottom half blue, its top half red
+        photo.SetPixels(Enumerable.Range(0, 30 * 40).Select(i => i < 30 * 20 ? Color.blue : Color.red).ToArray());
+        Directory.CreateDirectory(Path.Combine(f.Dir, "Gallery"));
+        File.WriteAllBytes(Path.Combine(f.Dir, "Gallery", "photo.png"), photo.EncodeToPNG());
+        Host.Android();
+        try
+        {
+            f.StartClient(false);
+            Assert.True(ServerFixture.Until(ServerFixture.Authenticated));
+            string kept = Path.Combine(Config.GetDataPath(), "ServerPictures", "Pictures", "P_" + id + ".png");
+            Texture2D got = null;
+            Func<bool> received = () => f.Read(() =>
+            {
+                if (!File.Exists(kept)) return false;
+                got = new Texture2D(2, 2);
+                got.LoadImage(File.ReadAllBytes(kept));
+                File.Delete(kept);
+                return true;
+            });
+
+            Host.Run("click ChangePictureButton");
+            Host.Run("click Icon Button Gallery");
+            Assert.True(ServerFixture.Until(received));
+            Assert.Equal((128, 196), (got.width, got.height));
+            Color[] px = got.GetPixels();
+            Assert.Equal(Color.blue, px[0]);
+            Assert.Equal(Color.red, px[px.Length - 1]);
+
+            Host.Run("click ChangePictureButton");
+            Host.Run("click Icon Button Cam");
+            Assert.True(ServerFixture.Until(received));
+            Assert.Equal((128, 196), (got.width, got.height));
+            Assert.All(got.GetPixels(), c => Assert.Equal(Color.white, c));
+        }
+        finally
+        {
+            f.CloseClient();
+            EngineHost.Platform = RuntimePlatform.LinuxPlayer;
+        }
+    }
+
     [Fact]
     public void SeesAnotherPlayersPicture()
     {

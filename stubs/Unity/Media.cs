@@ -1,8 +1,10 @@
 // Stand-in for Unity's media and device pieces (textures, sprites, audio, particles, animator, camera, webcam, physics,
 // screen capture, IMGUI events): plain, not the engine; no rendering, no sound; values set on them are kept.
+// Texture2D.LoadImage decodes the picture with the NuGet package StbImageSharp.
 using System;
 using System.IO;
 using System.Linq;
+using StbImageSharp;
 
 namespace UnityEngine
 {
@@ -12,11 +14,10 @@ namespace UnityEngine
         public virtual int height => 0;
     }
 
-    /// <summary>Pixels kept in memory; LoadImage reads the PNG/JPEG size from its header and keeps the bytes.</summary>
+    /// <summary>Pixels kept in memory, row 0 at the bottom as in Unity; LoadImage decodes PNG and JPEG (StbImageSharp).</summary>
     public class Texture2D : Texture
     {
         Color[] pixels;
-        byte[] encoded;
         int w, h;
 
         public Texture2D() : this(2, 2) { }
@@ -26,52 +27,34 @@ namespace UnityEngine
         {
             w = Math.Max(0, width); h = Math.Max(0, height);
             pixels = Enumerable.Repeat(Color.white, w * h).ToArray();
-            encoded = null;
         }
 
         public override int width => w;
         public override int height => h;
         public Color[] GetPixels() => (Color[])pixels.Clone();
-        public void SetPixels(Color[] colors) { if (colors.Length == pixels.Length) { pixels = (Color[])colors.Clone(); encoded = null; } }
+        public void SetPixels(Color[] colors) { if (colors.Length == pixels.Length) pixels = (Color[])colors.Clone(); }
         public bool Reinitialize(int width, int height) { Init(width, height); return true; }
         public void Apply() { }
 
         /// <summary>False (texture unchanged) when the bytes are not a PNG or JPEG.</summary>
         public bool LoadImage(byte[] data)
         {
-            if (data == null || !ImageSize(data, out int iw, out int ih)) return false;
-            Init(iw, ih);
-            encoded = data;
+            bool pngOrJpeg = data != null && data.Length > 3 && ((data[0] == 0x89 && data[1] == 'P') || (data[0] == 0xFF && data[1] == 0xD8));
+            ImageResult img;
+            try { img = pngOrJpeg ? ImageResult.FromMemory(data, ColorComponents.RedGreenBlueAlpha) : null; }
+            catch (Exception) { img = null; }
+            if (img == null) return false;
+            Init(img.Width, img.Height);
+            for (int y = 0; y < h; y++)
+                for (int x = 0; x < w; x++)
+                {
+                    int at = ((h - 1 - y) * w + x) * 4;   // the image's first row is the top one
+                    pixels[y * w + x] = new Color(img.Data[at] / 255f, img.Data[at + 1] / 255f, img.Data[at + 2] / 255f, img.Data[at + 3] / 255f);
+                }
             return true;
         }
 
-        /// <summary>The loaded bytes while the pixels are untouched, else a PNG of the pixels.</summary>
-        public byte[] EncodeToPNG() => encoded ?? Png.Encode(w, h, pixels);
-
-        static bool ImageSize(byte[] d, out int iw, out int ih)
-        {
-            iw = ih = 0;
-            if (d.Length > 24 && d[0] == 0x89 && d[1] == 'P' && d[2] == 'N' && d[3] == 'G')
-            {
-                iw = (d[16] << 24) | (d[17] << 16) | (d[18] << 8) | d[19];
-                ih = (d[20] << 24) | (d[21] << 16) | (d[22] << 8) | d[23];
-                return true;
-            }
-            if (d.Length > 4 && d[0] == 0xFF && d[1] == 0xD8)
-                for (int i = 2; i + 9 < d.Length;)
-                {
-                    if (d[i] != 0xFF) { i++; continue; }
-                    byte m = d[i + 1];
-                    if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
-                    {
-                        ih = (d[i + 5] << 8) | d[i + 6];
-                        iw = (d[i + 7] << 8) | d[i + 8];
-                        return true;
-                    }
-                    i += 2 + ((d[i + 2] << 8) | d[i + 3]);
-                }
-            return false;
-        }
+        public byte[] EncodeToPNG() => Png.Encode(w, h, pixels);
     }
 
     // A small PNG writer (RGBA, zlib), enough for EncodeToPNG of the stand-in's pixels.
@@ -227,8 +210,8 @@ namespace UnityEngine
 
     public class WebCamTexture : Texture
     {
-        /// <summary>No camera on this machine.</summary>
-        public static WebCamDevice[] devices => new WebCamDevice[0];
+        /// <summary>A mobile player has one camera (NativeCamera's, seeing nothing); this machine has none.</summary>
+        public static WebCamDevice[] devices => new WebCamDevice[Application.isMobilePlatform ? 1 : 0];
     }
 
     public class CanvasGroup : Behaviour
