@@ -40,10 +40,10 @@ namespace UnityEngine
         public bool LoadImage(byte[] data)
         {
             bool pngOrJpeg = data != null && data.Length > 3 && ((data[0] == 0x89 && data[1] == 'P') || (data[0] == 0xFF && data[1] == 0xD8));
+            if (!pngOrJpeg) return false;
             ImageResult img;
-            try { img = pngOrJpeg ? ImageResult.FromMemory(data, ColorComponents.RedGreenBlueAlpha) : null; }
-            catch (Exception) { img = null; }
-            if (img == null) return false;
+            try { img = ImageResult.FromMemory(data, ColorComponents.RedGreenBlueAlpha); }
+            catch (Exception) { return false; }
             Init(img.Width, img.Height);
             for (int y = 0; y < h; y++)
                 for (int x = 0; x < w; x++)
