@@ -109,9 +109,12 @@ public class GameTests : IDisposable
                 int n = Me.hand.Count;
                 int pick = cg.GetUnoCardToPick();
                 Assert.True(pick >= 2);
+                // the room deals from its deck as long as it holds cards (the table refills it later)
+                var deck = (System.Collections.Generic.List<string>)typeof(SrvRoom).GetField("list_cards_in_deck", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameManager.Instance.srvRoom);
+                int drawn = Math.Min(pick, deck.Count);
                 Host.Run("call GameManager.onDeckClicked");
                 Host.Wait(1);
-                Assert.Equal(n + pick, Me.hand.Count);
+                Assert.Equal(n + drawn, Me.hand.Count);
             }
             Until(() => !GameManager.Instance.isPlayCardAllowed, 30);
         }

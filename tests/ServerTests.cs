@@ -70,7 +70,9 @@ public class ServerFixture : IDisposable
 
     public void CloseClient()
     {
-        if (Network.ConnectionStatus > Network.NetworkStatus.Offline)
+        // a session the server dropped (FSDISCONNECT) stays open until the server closes it a moment
+        // later: closed here, so that its close does not land in the next client
+        if (Network.ConnectionStatus > Network.NetworkStatus.Offline || ProfileManager.isDisconectedByServer)
         {
             Network.ConnectionStatus = Network.NetworkStatus.Offline;
             if (Network.NETWORK_TYPE == Network.NETWORK_WEBSOCKET)
