@@ -1,10 +1,10 @@
 // The plain stand-in of the game's server: the geo-IP request of ProfileManager.GetLocationFromIP
 // (GET http://127.0.0.1:8080/geo/<ip>, the client's GEO_URL), answered from a small table of its own.
 using System.Collections.Generic;
+using System.Net;
 using System.Text;
 using net.galvevel;
 using UnityEngine;
-using WebSocketSharp.Server;
 
 namespace GameServer
 {
@@ -19,7 +19,7 @@ namespace GameServer
             { "203.0.113.", new[] { "SA", "Saudi Arabia", "Riyadh" } },
         };
 
-        private void GeoIp(HttpRequestEventArgs e)
+        private void GeoIp(HttpListenerContext e)
         {
             string path = e.Request.RawUrl;
             if (!path.StartsWith("/geo/"))

@@ -1,7 +1,7 @@
 // The plain stand-in of the game's server: not the game's server, not rebuilt. It keeps only what
 // clients tell it and answers each request with the reply the client code waits for.
-// This file: listeners (the project's NetworkServer for text, WatsonTcp images, websocket-sharp
-// ws://localhost:8080/WS relayed to the text listener), the connected players (the project's
+// This file: listeners (the project's NetworkServer for text, WatsonTcp images, .NET's HttpListener
+// for ws://localhost:8080/WS, relayed to the text listener, and the geo-IP GET), the connected players (the project's
 // SrvPlayer in SrvManager.list_players), the dispatcher and Reply. Rooms.cs and Social.cs hold the
 // lobby and social parts.
 using System;
@@ -9,12 +9,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.WebSockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using net.galvevel;
 using WatsonTcp;
-using WebSocketSharp;
-using WebSocketSharp.Server;
 
 namespace GameServer
 {
@@ -28,7 +28,7 @@ namespace GameServer
         internal readonly Dictionary<int, List<GameStats>> Stats = new Dictionary<int, List<GameStats>>();
 
         private WatsonTcpServer img;
-        private HttpServer http;
+        private HttpListener http;
 
         // The connected players, one a connection (profile.Id 0 until logged in)
         internal static List<SrvPlayer> Online => SrvManager.Instance.list_players;
@@ -53,10 +53,11 @@ namespace GameServer
             srv.img.Start();
 
             // Port 8080 serves the websocket /WS and the geo-IP GET /geo/<ip> (GeoIp.cs)
-            srv.http = new HttpServer(IPAddress.Loopback, HttpPort);
-            srv.http.AddWebSocketService<WsSession>("/WS");
-            srv.http.OnGet += (o, e) => srv.GeoIp(e);
+            srv.http = new HttpListener();
+            srv.http.Prefixes.Add("http://127.0.0.1:" + HttpPort + "/");
+            srv.http.Prefixes.Add("http://localhost:" + HttpPort + "/");
             srv.http.Start();
+            Task.Run(srv.ServeHttp);
 
             Console.WriteLine("Stand-in server listening on " + txt + " / " + NetworkClient.SERVER_PORT_IMG + ", " + HttpPort + " (ws /WS, http /geo/)");
             return srv;
@@ -65,7 +66,7 @@ namespace GameServer
         public void Stop()
         {
             StopRooms();
-            http.Stop();
+            http.Close();
             img.Stop();
             NetworkServer.server.Stop();
         }
@@ -166,27 +167,72 @@ namespace GameServer
             Task.Delay(200).ContinueWith(t => { lock (Sync) NetworkServer.server.DisconnectClient(s.IpPort); });
         }
 
+        private async Task ServeHttp()
+        {
+            while (true)
+            {
+                HttpListenerContext c;
+                try { c = await http.GetContextAsync(); }
+                catch (Exception) { return; }   // stopped
+                if (c.Request.IsWebSocketRequest && c.Request.Url.AbsolutePath == "/WS")
+                    _ = Task.Run(() => Relay(c));
+                else
+                    GeoIp(c);
+            }
+        }
+
         // The WebGL path: each websocket is relayed to the text listener, as one more TCP client, so
         // that NetworkServer.SendStrMsg reaches its player as any other
-        internal class WsSession : WebSocketBehavior
+        private static async Task Relay(HttpListenerContext c)
         {
-            private WatsonTcpClient tcp;
-
-            // Nothing waits in OnOpen: a message coming in while it runs makes websocket-sharp call
-            // Delegate.BeginInvoke (not on .NET), which drops the connection. Relayed from its first message.
-            protected override void OnClose(CloseEventArgs e) { tcp?.Disconnect(); }
-            protected override void OnMessage(MessageEventArgs e)
+            WebSocket ws = (await c.AcceptWebSocketAsync(null)).WebSocket;
+            SemaphoreSlim sending = new SemaphoreSlim(1);   // one send at a time on a websocket
+            WatsonTcpClient tcp = new WatsonTcpClient(Ip, NetworkClient.SERVER_PORT_TXT);
+            // pictures ("I" then the header, as NetworkClient reads them) go as bytes, messages as text
+            tcp.Events.MessageReceived += (o, m) => Send(ws, sending, () => ws.SendAsync(m.Data, m.Data[0] == 'I' ? WebSocketMessageType.Binary : WebSocketMessageType.Text, true, CancellationToken.None));
+            tcp.Events.ServerDisconnected += (o, d) => Send(ws, sending, () => ws.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None));
+            tcp.Connect();
+            byte[] buffer = new byte[65536];
+            try
             {
-                if (tcp == null)
+                while (true)
                 {
-                    tcp = new WatsonTcpClient(Ip, NetworkClient.SERVER_PORT_TXT);
-                    // pictures ("I" then the header, as NetworkClient reads them) go as bytes, messages as text
-                    tcp.Events.MessageReceived += (o, m) => { if (m.Data[0] == 'I') Send(m.Data); else Send(Encoding.UTF8.GetString(m.Data)); };
-                    tcp.Events.ServerDisconnected += (o, d) => Context.WebSocket.Close();
-                    tcp.Connect();
+                    MemoryStream message = new MemoryStream();
+                    WebSocketReceiveResult r;
+                    do
+                    {
+                        r = await ws.ReceiveAsync(buffer, CancellationToken.None);
+                        message.Write(buffer, 0, r.Count);
+                    } while (!r.EndOfMessage);
+                    if (r.MessageType == WebSocketMessageType.Close)
+                        break;
+                    if (r.MessageType == WebSocketMessageType.Text)
+                        tcp.Send(message.ToArray());
                 }
-                if (e.IsText)
-                    tcp.Send(e.Data);
+                Send(ws, sending, () => ws.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None));
+            }
+            catch (Exception)
+            {
+                // the connection broke
+            }
+            tcp.Disconnect();
+        }
+
+        private static void Send(WebSocket ws, SemaphoreSlim sending, Func<Task> send)
+        {
+            sending.Wait();
+            try
+            {
+                if (ws.State == WebSocketState.Open || ws.State == WebSocketState.CloseReceived)
+                    send().Wait();
+            }
+            catch (Exception)
+            {
+                // the connection broke
+            }
+            finally
+            {
+                sending.Release();
             }
         }
     }
