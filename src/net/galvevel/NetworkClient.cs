@@ -88,6 +88,9 @@ namespace net.galvevel
                 string path = ProfileManager.PictureFolderPath;
 
                 path = Path.Combine(path, type);
+                // The picture is kept inside the picture folder, whatever the header names
+                string root = Path.TrimEndingDirectorySeparator(Path.GetFullPath(ProfileManager.PictureFolderPath)) + Path.DirectorySeparatorChar;
+                if (!(Path.GetFullPath(path) + Path.DirectorySeparatorChar).StartsWith(root) || !Path.GetFullPath(Path.Combine(path, filename)).StartsWith(root)) return;
 
                 if (!Directory.Exists(path))
                 {
