@@ -27,6 +27,9 @@ public class OnlineTests
         return c;
     }
 
+    // A message that does not deserialize (fewer than its 18 fields)
+    const string Garbled = "Hello from Server!";
+
     // The rows a screen made from its prefab, in order
     static List<GameObject> Rows(string container) =>
         Host.Find(container).transform.Cast<Transform>().Select(t => t.gameObject).Where(g => g.activeSelf).ToList();
@@ -50,6 +53,7 @@ public class OnlineTests
 
             int id = f.SignUp("Rania3", "3131");
             Host.Run("call MenuManager.GoLobby 1");
+            Network.queueReceivedMessage.Enqueue(Garbled);          // read by no screen, it holds up none
             Assert.True(ServerFixture.Until(() => Lobby.Instance != null && Lobby.Instance.listAvailableRooms.Any(r => r.room_id == roomId)));
             int n = Lobby.Instance.listAvailableRooms.FindIndex(r => r.room_id == roomId) + 1;
             Assert.True(ServerFixture.Until(() => Host.Show("Room" + n + "/GameNameText") == "Tarneeb"));
@@ -185,6 +189,7 @@ public class OnlineTests
         Assert.True(ServerFixture.Until(() => Host.ActiveScene == "Freinds" && !Host.Find("Wait").activeSelf));
         Assert.Empty(Rows("MenuContainer"));
 
+        Network.queueReceivedMessage.Enqueue(Garbled);
         Host.Run("call Freinds.SearchFreinds 3");
         Host.Run("type SearchText TEST_00");
         Host.Run("call Freinds.SearchFreindsFiltre");
@@ -218,6 +223,7 @@ public class OnlineTests
         Assert.Equal("hello Zoe", Text(row, "MsgPanel/Text"));
         Assert.Equal("1", Text(row, "NB_NEW/TXT"));
 
+        Network.queueReceivedMessage.Enqueue(Garbled);
         row.GetComponent<Button>().onClick.Invoke();                 // open: shown, then marked read
         Assert.True(ServerFixture.Until(() => Rows("ChatPlayerContainer").Count == 1 && f.Read(() => f.Srv.UnreadCount(id)) == 0));
 

@@ -121,11 +121,12 @@ namespace net.galvevel
 			{
 
 				string ReceivedMessage = Network.listReceivedMessage[nb];
-				// A reply that fails to deserialize ends the scan for this frame and is left in
-				// the list.
+				// A reply that fails to deserialize is dropped (no screen can read it) and ends the
+				// scan for this frame.
 				if (!CurrentMessage.DeSerialize(ReceivedMessage))
 				{
 					Log.w("CHAT Received Msg ignored" + ReceivedMessage, 5);
+					Network.listReceivedMessage.RemoveAt(nb);
 					return;
 				}
 

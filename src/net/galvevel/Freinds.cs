@@ -79,13 +79,14 @@ namespace net.galvevel
             MessageStruct tmp = new MessageStruct();
             for (int i = 0; i < Network.listReceivedMessage.Count; i++)
             {
-                // Messages are scanned in arrival order; on the first one that fails to
-                // deserialize the scan stops and that message stays in the shared queue, so later
-                // messages are not looked at in this frame either.
+                // Messages are scanned in arrival order; the first one that fails to deserialize
+                // is dropped from the shared queue (no screen can read it) and the scan stops for
+                // this frame.
                 string rawMessage = Network.listReceivedMessage[i];
                 if (!tmp.DeSerialize(rawMessage))
                 {
                     Log.w("Freinds Received Msg ignored" + rawMessage, 5);
+                    Network.listReceivedMessage.RemoveAt(i);
                     return;
                 }
                 // Only FFSEARCH is consumed here; any other valid code is left in the queue for

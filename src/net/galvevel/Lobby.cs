@@ -102,11 +102,11 @@ namespace net.galvevel
 	    	if (i == 0) { return; }
 	    	
 	    	string strMsg = Network.listReceivedMessage[0];
-	    	// A message that fails to deserialize is not removed, so it is met again on every
-	    	// following frame.
+	    	// A message that fails to deserialize is dropped: no screen can read it.
 	    	if (!Msg.DeSerialize(strMsg)) 
 	    	{
 	    		Log.w("Lobby Received Msg ignored" + strMsg, 5);
+	    		Network.listReceivedMessage.RemoveAt(0);
 	    		return; 
 	    	}
 
