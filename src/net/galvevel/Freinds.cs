@@ -396,13 +396,11 @@ namespace net.galvevel
             }
             ButtonAddFreind.GetComponent<Image>().color = (ListFreinds[idx_freind].Status > 0) ? Color.red : Color.gray;
 
+            ListFreinds[idx_freind].NbLike = ControleNbLike(ListFreinds[idx_freind].NbLike);
+
             // Like
             GameObject NB = ProfileManager.FindObjectRecursively(T, "NB");
-            // The label is written before clamping, so it can show a value outside the stored
-            // range, for example 1050 on screen while 999 is stored.
             NB.GetComponent<Text>().text = ListFreinds[idx_freind].NbLike.ToString();
-
-            ListFreinds[idx_freind].NbLike = ControleNbLike(ListFreinds[idx_freind].NbLike);
             isAnyChange=true;             
         }
 

@@ -97,7 +97,7 @@ namespace net.galvevel
             if (CodeMsg == Consts.EV_HAND_END && i2 == old_user_id)
             {
                 i2 = new_user_id;
-                x = x.Replace(old_user_id.ToString() + ":", new_user_id.ToString() + ":");
+                x = ReplaceAtBeginning(x, old_user_id.ToString() + ":", new_user_id.ToString() + ":");
             }
 
             if (CodeMsg == Consts.EV_CARD_DISTRIBUTION)
