@@ -355,6 +355,11 @@ public class ServerTests
             lock (f.Srv.Sync)
                 NetworkServer.SendStrMsg(SrvManager.Instance.GetIpPort(id), new MessageStruct { Dest = "F", CodeMsg = "CGETNB", i1 = 7 }.Serialize());
             Assert.True(ServerFixture.Until(() => Host.Show("NbMessages/TXT") == "7"));
+            // the server closes the websocket: offline, then connected again at the next try
+            lock (f.Srv.Sync)
+                NetworkServer.server.DisconnectClient(SrvManager.Instance.GetIpPort(id));
+            Assert.True(ServerFixture.Until(() => !Network.isConnected()));
+            Assert.True(ServerFixture.Until(ServerFixture.Authenticated, 20));
         }
         finally
         {

@@ -46,6 +46,7 @@ namespace net.galvevel
         static void HandleConnectionClosed(CloseEventArgs e)
         {
             Console.WriteLine("Connection closed: " + e.Reason);
+            Network.ConnectionStatus = Network.NetworkStatus.Offline;
         }
 
         public static void SendMessage(string message)
