@@ -34,17 +34,18 @@ namespace net.galvevel
 
         // Serialization
 
+        // The free-text fields are escaped, so a "/" typed in them is no separator
         public static string PlayerDataToString(PlayerData data)
         {
             string sep = "/";
             return data.Id.ToString() + sep
-                + data.NickName + sep
-                + data.Password + sep
+                + Uri.EscapeDataString(data.NickName) + sep
+                + Uri.EscapeDataString(data.Password) + sep
                 + data.PlayerSex + sep
-                + data.PlayerFirstName + sep
-                + data.PlayerLastName + sep
+                + Uri.EscapeDataString(data.PlayerFirstName) + sep
+                + Uri.EscapeDataString(data.PlayerLastName) + sep
                 + data.PlayerCountryCode + sep
-                + data.PlayerEMAIL + sep
+                + Uri.EscapeDataString(data.PlayerEMAIL) + sep
                 + data.PlayerAvatarFileName + sep
                 + data.PlayerAvatarType + sep
                 + data.DateFirstConnexion + sep
@@ -60,13 +61,13 @@ namespace net.galvevel
             PlayerData data = new PlayerData
             {
                 Id = int.Parse(subStr[0]),
-                NickName = subStr[1],
-                Password = subStr[2],
+                NickName = Uri.UnescapeDataString(subStr[1]),
+                Password = Uri.UnescapeDataString(subStr[2]),
                 PlayerSex = subStr[3],
-                PlayerFirstName = subStr[4],
-                PlayerLastName = subStr[5],
+                PlayerFirstName = Uri.UnescapeDataString(subStr[4]),
+                PlayerLastName = Uri.UnescapeDataString(subStr[5]),
                 PlayerCountryCode = subStr[6],
-                PlayerEMAIL = subStr[7],
+                PlayerEMAIL = Uri.UnescapeDataString(subStr[7]),
                 PlayerAvatarFileName = subStr[8],
                 PlayerAvatarType = subStr[9],
                 DateFirstConnexion = subStr[10],
