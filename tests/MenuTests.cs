@@ -188,6 +188,9 @@ public class MenuTests
         Assert.Contains("Game msg EV_HAND_BEGIN no=1", log.ToString());
         Assert.Contains("Game msg EV_CARD_DISTRIBUTION no=2", log.ToString());
         Assert.Equal(13, PlayerHand.Instance[3].hand.Count);
+        // the other seats' cards are dealt face down, the player's face up
+        Assert.All(PlayerHand.Instance.Take(3).SelectMany(h => h.hand), c => Assert.True(c.transform.Find("Hidden").gameObject.activeSelf, c.cardCod));
+        Assert.All(PlayerHand.Instance[3].hand, c => Assert.False(c.transform.Find("Hidden").gameObject.activeSelf, c.cardCod));
     }
 
     // Issue 17: on the Android player the Menu's Share button hands the subject and text to Android's share sheet.

@@ -100,8 +100,8 @@ namespace net.galvevel
         }
 
         /// <summary>
-        /// Player 4 and any card out of the hand are shown face up. As written, the final block
-        /// also turns a hidden hand card face up, so after this call hidden is always false.
+        /// Player 4 and any card out of the hand are shown face up; another player's card in hand
+        /// only in debug mode.
         /// </summary>
         public void cardShow()
         {
@@ -119,7 +119,7 @@ namespace net.galvevel
             }
             if (state == "hand")
             {
-                if (hidden == true)
+                if (DataManager.isDebugMode)
                 {
                     hidden = false;
                 }
