@@ -162,6 +162,19 @@ public class GameTests : IDisposable
     {
         Solo("play", GameCode.gameTarneeb);
         Until(() => GameManager.Instance.isPlayCardAllowed);
+        // replayed (events not the last), the hand is laid out where its animation ends, and a
+        // card drawn again stays in place
+        DataManager.isLastEvent = false;
+        Me.HandArrange();
+        double[] xs = Me.hand.Select(c => Math.Round(c.transform.localPosition.x, 2)).ToArray();
+        Me.hand[0].updateCardImage();
+        float y = Me.hand[0].transform.localPosition.y;
+        Me.hand[0].updateCardImage();
+        Assert.Equal(y, Me.hand[0].transform.localPosition.y);
+        DataManager.isLastEvent = true;
+        Me.HandArrange();
+        Host.Wait(0.5f);
+        Assert.Equal(xs, Me.hand.Select(c => Math.Round(c.transform.localPosition.x, 2)));
         CardManager card = Me.hand.First(c => c.isValidCard);
         Host.Run("click " + card.cardCod + "/Image");                 // one click only lifts it
         Assert.True(GameManager.Instance.isPlayCardAllowed);

@@ -376,11 +376,10 @@ namespace net.galvevel
             LeanTweenType ease = LeanTweenType.easeInBack)
         {
 
-            // The animated branch tweens to TransformPoint of the coordinates, a world point
-            // relative to this card, while the immediate branch assigns them as a local position,
-            // so the two branches can end in different places.
+            // The animated branch tweens to the world point of the coordinates in the parent, the
+            // place where the immediate branch puts them as a local position.
             Vector3 position = new Vector3(x, y, z);
-            Vector3 localPosition = this.transform.TransformPoint(position);
+            Vector3 localPosition = this.transform.parent.TransformPoint(position);
             if (DataManager.isLastEvent)
             {
                 if (Delay == -1)
@@ -674,7 +673,7 @@ namespace net.galvevel
             SetLocalPosition(v3.x, v3.y, v3.z, Delay, ease);
             // Stored as a world point; a zero value means no hand position has been set yet, and
             // SetSelectedPosition then skips the lift.
-            HandPosition = base.transform.TransformPoint(v3);
+            HandPosition = base.transform.parent.TransformPoint(v3);
         }
 
         public void SetSelectedPosition()
@@ -697,11 +696,11 @@ namespace net.galvevel
                     }
                 }
             }
-            else
+            else if (state == "hand" && HandPosition != Vector3.zero)
             {
-                // Without animation this adds 30 on every call whether or not the card is
-                // selected, so repeated calls keep moving the card up.
-                SetPositionY(gameObject.transform.position.y + 30);
+                // Without animation the card is set at once where the tween above ends.
+                RectTransform rt = gameObject.GetComponent<RectTransform>();
+                rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, isSelectedCard ? 30 : 0);
             }
         }
  
