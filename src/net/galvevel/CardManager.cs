@@ -642,6 +642,7 @@ namespace net.galvevel
             if (DataManager.isLastEvent)
             {
                 NbCardAnimation = 3;
+                StartCoroutine(CardWinnerAnimationCoroutine());
                 LeanTween.scale(gameObject, new Vector3(1.5f, 1.5f, 1f), 1.5f).setEase(LeanTweenType.easeOutQuad)
                     .setOnComplete(() =>
                     {
