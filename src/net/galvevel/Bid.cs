@@ -292,7 +292,7 @@ namespace net.galvevel
                 // 0 and -1 mean pass; a bid not above every earlier bid is sent as pass too, e.g.
                 // bids {8,0,-1,0}: 8 sends -1, 9 sends 9.
                 bidNumber =  (iBidToComfirm == 0) ? -1 : iBidToComfirm;
-                if (bidNumber <= bidPlayer[0] && bidNumber <= bidPlayer[1] && bidNumber <= bidPlayer[2] && bidNumber <= bidPlayer[3]) {
+                if (bidNumber <= bidPlayer[0] || bidNumber <= bidPlayer[1] || bidNumber <= bidPlayer[2] || bidNumber <= bidPlayer[3]) {
                     bidNumber = -1;
                 }
             }
