@@ -175,12 +175,10 @@ namespace net.galvevel
             // so intermediate events do not show a timer.
             if (!DataManager.isLastEvent) return;
 
-            if (PlayerTagTimer != null)
-            {
-                PlayerTagTimer.SetActive(b);
-            }
-            // If PlayerTagTimer is null this line throws, because the null check above guards only
-            // SetActive.
+            // Before Start has found the timer there is none to set.
+            if (PlayerTagTimer == null) return;
+
+            PlayerTagTimer.SetActive(b);
             if (b)
             {
                 PlayerTagTimer.GetComponent<Timer>().SetTimerOn(Delay);
