@@ -169,7 +169,7 @@ public static class Host
         return result;
     }
 
-    /// <summary>The object's text (Text, TMP text, input field, TextMesh), else slider value, toggle, volume or just its state.</summary>
+    /// <summary>The object's text (Text, TMP text, input field), else slider value, toggle, volume or just its state.</summary>
     public static string Show(string path)
     {
         GameObject go = Find(path);
@@ -178,7 +178,6 @@ public static class Host
         else if (Get<TMP_Text>(go) is TMP_Text tt) s = tt.text;
         else if (Get<InputField>(go) is InputField i) s = i.text;
         else if (Get<TMP_InputField>(go) is TMP_InputField ti) s = ti.text;
-        else if (Get<TextMesh>(go) is TextMesh tm) s = tm.text;
         else if (Get<Slider>(go) is Slider sl) s = sl.value.ToString(CultureInfo.InvariantCulture);
         else if (Get<Toggle>(go) is Toggle tg) s = tg.isOn.ToString();
         else if (Get<AudioSource>(go) is AudioSource au) s = "volume " + au.volume.ToString(CultureInfo.InvariantCulture);

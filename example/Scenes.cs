@@ -217,7 +217,7 @@ Canvas
   Title: Text I18nTextTranslator | text=Touslesjeux
   Subtitle: TextMeshProUGUI I18nTextTranslatorTMP | text=SHARE1
   ArabicTitle: Text FixArabicText | FixArabicText.text=""ألعاب الورق""
-  ArabicSign: TextMesh FixArabicTMP | FixArabicTMP.text=""العب معنا 400""
+  ArabicSign: TextMeshProUGUI FixArabicTMP | FixArabicTMP.text=""العب معنا 400""
   ProfilePanel +Profile
   ChangePictureButton: Button
   ChangePicturePopup

@@ -11,12 +11,12 @@ public class FixArabicTMP : MonoBehaviour
     public bool hinduNumbers;
 
     /// <summary>
-    /// Runs once at start and needs a TextMesh on this object; later changes to text are not
-    /// reshaped.
+    /// Runs once at start and needs a TextMesh Pro text on this object; later changes to text are
+    /// not reshaped.
     /// </summary>
     void Start()
     {
-        gameObject.GetComponent<TextMesh>().text = ArabicFixer.Fix(text, tashkeel, hinduNumbers);  //new rtl text
+        gameObject.GetComponent<TMP_Text>().text = ArabicFixer.Fix(text, tashkeel, hinduNumbers);  //new rtl text
     }
 
     void Update()

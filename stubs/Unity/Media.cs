@@ -155,11 +155,6 @@ namespace UnityEngine
         public void Stop(bool withChildren) => Stop();
     }
 
-    public class TextMesh : Component
-    {
-        public string text { get; set; } = "";
-    }
-
     public struct AnimatorClipInfo { }
 
     public class Animator : Behaviour
