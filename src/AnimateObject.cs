@@ -131,13 +131,13 @@ public class AnimateObject : MonoBehaviour
         float WaitNext = 0.1f;
         if (IndexText == 0)
         {
-            // The tag carries TextColor.ToString() and a space before the character, so the marked
-            // letter appears shifted by one space.
-            T = "<color=" + TextColor.ToString() + "> " + T.Substring(0, 1) + "</color>" + T.Substring(1, T.Length - 1);
+            // The tag carries TextColor as #RRGGBBAA and a space before the character, so the
+            // marked letter appears shifted by one space.
+            T = "<color=#" + ColorUtility.ToHtmlStringRGBA(TextColor) + "> " + T.Substring(0, 1) + "</color>" + T.Substring(1, T.Length - 1);
         }
         else
         {
-            T = T.Substring(0, IndexText) + "<color=" + TextColor.ToString() + "> " + T.Substring(IndexText, 1) + "</color>" + T.Substring(IndexText + 1, T.Length - 1 - IndexText);
+            T = T.Substring(0, IndexText) + "<color=#" + ColorUtility.ToHtmlStringRGBA(TextColor) + "> " + T.Substring(IndexText, 1) + "</color>" + T.Substring(IndexText + 1, T.Length - 1 - IndexText);
         }
 
         IndexText++;
@@ -160,9 +160,11 @@ public class AnimateObject : MonoBehaviour
         if (JumpOnClick)
         {
             Vector3 coordinates = transform.TransformPoint(gameObject.transform.position);
-            LeanTween.moveY(gameObject.GetComponent<RectTransform>(), 40, 0.8f).setEase(LeanTweenType.easeInBounce).setOnComplete(() =>
+            // Up 40 from where it stands, then back there.
+            float y = gameObject.GetComponent<RectTransform>().anchoredPosition.y;
+            LeanTween.moveY(gameObject.GetComponent<RectTransform>(), y + 40, 0.8f).setEase(LeanTweenType.easeInBounce).setOnComplete(() =>
             {
-                LeanTween.moveY(gameObject.GetComponent<RectTransform>(), -40, 0.3f).setEase(LeanTweenType.easeOutBounce);
+                LeanTween.moveY(gameObject.GetComponent<RectTransform>(), y, 0.3f).setEase(LeanTweenType.easeOutBounce);
             });
         }
 

@@ -154,6 +154,13 @@ namespace UnityEngine
             color = new Color(((v >> 24) & 0xFF) / 255f, ((v >> 16) & 0xFF) / 255f, ((v >> 8) & 0xFF) / 255f, (v & 0xFF) / 255f);
             return true;
         }
+
+        /// <summary>"RRGGBBAA", as Unity writes it.</summary>
+        public static string ToHtmlStringRGBA(Color color)
+        {
+            Func<float, string> hex = f => ((int)Math.Round(Math.Clamp(f, 0f, 1f) * 255f)).ToString("X2", CultureInfo.InvariantCulture);
+            return hex(color.r) + hex(color.g) + hex(color.b) + hex(color.a);
+        }
     }
 
     [Serializable]
