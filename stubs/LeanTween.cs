@@ -43,6 +43,8 @@ public static class LeanTween
     public static LTDescr scale(GameObject gameObject, Vector3 to, float time) => Add(gameObject, time, () => gameObject.transform.localScale = to);
     public static LTDescr size(RectTransform rectTrans, Vector2 to, float time) => Add(rectTrans.gameObject, time, () => rectTrans.sizeDelta = to);
     public static LTDescr alphaCanvas(CanvasGroup canvasGroup, float to, float time) => Add(canvasGroup.gameObject, time, () => canvasGroup.alpha = to);
+    /// <summary>Drops the object's tweens, their onComplete not called.</summary>
+    public static void cancel(GameObject gameObject) => tweens.RemoveAll(d => d.target == gameObject);
 
     // Run by EngineHost.Frame: tweens whose time is up end (those of destroyed objects are dropped).
     internal static void Advance()

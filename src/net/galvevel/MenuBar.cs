@@ -118,6 +118,8 @@ public class MenuBar : MonoBehaviour {
                go.GetComponent<Text>().text =  PlayerHand.Instance[ii].playerName;
             }
 
+            // The display timer of an earlier opening is dropped; this opening starts its own.
+            LeanTween.cancel(GO_TextMessagesBar);
             GO_TextMessagesBar.transform.position =   new Vector3(TextMessagesBarV3.x - Screen.width, TextMessagesBarV3.y , TextMessagesBarV3.z) ;
             LeanTween.move(GO_TextMessagesBar,                  TextMessagesBarV3, 0.8f).setEase(LeanTweenType.easeInBack)
                   .setOnComplete(() => {
@@ -179,6 +181,7 @@ public class MenuBar : MonoBehaviour {
                go.GetComponent<Text>().text =  PlayerHand.Instance[ii].playerName;
             }
 
+            LeanTween.cancel(GO_EmojMessagesBar);
             GO_EmojMessagesBar.transform.position =   new Vector3(EmojMessagesBarV3.x - Screen.width, EmojMessagesBarV3.y , EmojMessagesBarV3.z) ;
             LeanTween.move(GO_EmojMessagesBar,                  EmojMessagesBarV3, 0.8f).setEase(LeanTweenType.easeInBack)
                   .setOnComplete(() => {
