@@ -10,7 +10,7 @@ public class CFX_Demo_RandomDirectionTranslate : MonoBehaviour
 	
 	void Start()
 	{
-		dir = new Vector3(Random.Range(0f, 360f), Random.Range(0f, 360f), Random.Range(0f, 360f)).normalized;
+		dir = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f)).normalized;
 		dir.Scale(axis);
 		dir += baseDir;
 	}

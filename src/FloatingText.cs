@@ -59,7 +59,7 @@ public class FloatingText : MonoBehaviour
         }
 
         StartCoroutine(MoveText(textComp, start, end));
-        Destroy(textComp.gameObject, displayTime);
+        Destroy(textObj, displayTime);
     }
 
     private System.Collections.IEnumerator MoveText(Text text, Vector3 start, Vector3 end)

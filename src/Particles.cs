@@ -38,8 +38,9 @@ public class Particles : Singleton<Particles>
             particles[i].Play();
         }
 
-        // Every call to Play starts its own stop timer, so playing again inside 55 seconds is
-        // still cut off by the earlier timer.
+        // Each call to Play drops the earlier stop timer and starts its own, so the particles run
+        // 55 seconds from the last Play.
+        StopAllCoroutines();
         StartCoroutine(StopAll());
     }
 

@@ -74,6 +74,8 @@ namespace net.galvevel {
                 OverlayObject = GameObject.Instantiate(PRE_Overlay);
                 OverlayObject.transform.SetParent(Instance.GO_OverlayFrom.transform, false);
                 OverlayObject.transform.Find("Text").gameObject.GetComponent<Text>().text = Message;
+                OverlayObject.transform.Find("Text").gameObject.GetComponent<Text>().fontSize = fontSize;
+                OverlayObject.transform.Find("Text").gameObject.GetComponent<Text>().color = DataManager2.GetColor(TextColor);
 
 
                 Vector3 v3 = new Vector3(X, Y, 0);

@@ -61,10 +61,11 @@ namespace net.galvevel
         }
         public static void DrawImage(byte[] imageData)
         {
-            // LoadImage resizes the texture to fit the decoded image; the texture is not kept
-            // after this method returns.
+            // LoadImage resizes the texture to fit the decoded image; the texture is destroyed
+            // once it has decoded it.
             Texture2D texture = new Texture2D(2, 2);
             texture.LoadImage(imageData);
+            Object.Destroy(texture);
         }
     }
 }
