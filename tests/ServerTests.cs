@@ -205,8 +205,9 @@ public class ServerTests
     {
         int id = f.SignUp("Tala19", "1919");
         DataManager.typeGame = GameCode.gameTarneeb;
-        ProfileManager.AddGameStats(false, 1);
+        int gained = ProfileManager.AddGameStats(false, 1);
         int score = ProfileManager.playerStats.Single().PlayerScore;
+        Assert.Equal(gained, score);   // a first win scores once
         Assert.True(ServerFixture.Until(() => f.Read(() => f.Srv.StatsOf(id).Any(g => g.PlayerScore == score))));
 
         // another device: the profile only, the stats come with FSCL

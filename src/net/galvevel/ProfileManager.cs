@@ -311,19 +311,16 @@ namespace net.galvevel
                     case 1:
                         GS.gamesWon++;
                         score = DataManager.isSingleMode ? 3 : 5;
-                        GS.PlayerScore += score;
                         break;
                     case 2:
                         if (DataManager.typeGame == GameCode.gameBella || DataManager.typeGame == GameCode.gameTarneeb)
                         {
                             GS.gamesWon++;
                             score = DataManager.isSingleMode ? 2 : 4;
-                            GS.PlayerScore += score;
                         }
                         else
                         {
                             score = 2;
-                            GS.PlayerScore += score;
                         }
 
                         break;
