@@ -1,4 +1,5 @@
 // Issue 5's jobs (Loading, Menu, Help) run as the example starts them, without the stand-in server.
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using net.galvevel;
@@ -97,7 +98,11 @@ public class MenuTests
             new GameStats { GameCode = 0, Id = 42, gamesCount = 10, gamesWon = 6, gamesLost = 4, PlayerLevel = 2.5f },
             new GameStats { GameCode = 1, Id = 42, gamesCount = 2, gamesWon = 1, gamesLost = 1, PlayerLevel = 1f },
         };
-        Menu("profile", "EN", "Profile=" + Network.XorEncrypt(JsonUtility.ToJson(p)) + "\nGameStats=" + GameStats.GameStatsToString(stats) + "\n");
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");   // written on a device with a decimal comma
+        string written = GameStats.GameStatsToString(stats);
+        CultureInfo.CurrentCulture = culture;
+        Menu("profile", "EN", "Profile=" + Network.XorEncrypt(JsonUtility.ToJson(p)) + "\nGameStats=" + written + "\n");
 
         Assert.Equal("Samir", Host.Show("PlayerNickName"));
         Assert.Equal("42", Host.Show("ProfilePanel/ID"));

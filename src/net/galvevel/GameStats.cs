@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace net.galvevel
 {
@@ -24,12 +25,12 @@ namespace net.galvevel
             string result = "";
             for (int j = 0; j < stats.Count; j++)
             {
-                // PlayerLevel is written and parsed with the current culture, so the writer and
-                // the reader must share the same decimal separator.
+                // PlayerLevel is written with a decimal point whatever the device's culture; the
+                // reader also takes a comma, as devices with a decimal comma wrote it.
                 result += stats[j].GameCode.ToString() + Del1
                         + stats[j].Id.ToString() + Del1
                         + stats[j].PlayerScore.ToString() + Del1
-                        + stats[j].PlayerLevel.ToString() + Del1
+                        + stats[j].PlayerLevel.ToString(CultureInfo.InvariantCulture) + Del1
                         + stats[j].gamesCount.ToString() + Del1
                         + stats[j].gamesWon.ToString() + Del1
                         + stats[j].gamesLost.ToString()
@@ -53,7 +54,7 @@ namespace net.galvevel
                 gs.GameCode = int.Parse(fields[0]);
                 gs.Id = int.Parse(fields[1]);
                 gs.PlayerScore = int.Parse(fields[2]);
-                gs.PlayerLevel = float.Parse(fields[3]);
+                gs.PlayerLevel = float.Parse(fields[3].Replace(',', '.'), CultureInfo.InvariantCulture);
                 gs.gamesCount = int.Parse(fields[4]);
                 gs.gamesWon = int.Parse(fields[5]);
                 gs.gamesLost = int.Parse(fields[6]);

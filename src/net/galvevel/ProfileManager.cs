@@ -227,7 +227,7 @@ namespace net.galvevel
             Log.w("GetPlayerLevel "+input);
             try
             {
-                input = input.Replace('.', ',');
+                input = input.Replace(',', '.');
                 // Split the input string by asterisk '*'
                 string[] parts = input.Split('*');
 
@@ -244,7 +244,7 @@ namespace net.galvevel
                         Log.w("Invalid int value: " + parts[i], 5);
 
                     i++;
-                    if (float.TryParse(parts[i], out ValFloat))
+                    if (float.TryParse(parts[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out ValFloat))
                         OutputArray[i] = ValFloat;
                     else
                         Log.w("Invalid float value: " + parts[i], 5);
