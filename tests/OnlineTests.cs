@@ -200,6 +200,15 @@ public class OnlineTests
         Assert.Equal("TEST_004", Text(Rows("MenuContainer")[0], "Nick_Name"));
         Assert.Equal("101", Text(Rows("MenuContainer")[0], "NB"));
         Assert.Equal(Color.red, Rows("MenuContainer")[0].transform.Find("ButtonAddFreind").GetComponent<Image>().color);
+
+        // the players met in games (one id kept in the settings) through a new start
+        System.IO.File.AppendAllText(System.IO.Path.Combine(f.Dir, "ConfigFun52a.ini"), "PlayedWith=7\n");
+        f.StartClient(false);
+        Assert.True(ServerFixture.Until(ServerFixture.Authenticated));
+        Host.Run("call MenuManager.GoToFreinds");
+        Assert.True(ServerFixture.Until(() => Host.ActiveScene == "Freinds" && !Host.Find("Wait").activeSelf));
+        Host.Run("call Freinds.SearchFreinds 4");
+        Assert.True(ServerFixture.Until(() => Rows("MenuContainer").Select(r => Text(r, "Nick_Name")).SequenceEqual(new[] { "TEST_007" })));
     }
 
     [Fact]

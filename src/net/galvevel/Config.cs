@@ -40,14 +40,9 @@ namespace net.galvevel
 					 if (split.Length == 2) {
 						var key = split [0].Trim ();
 						var value = split [1].Trim ();
-						int i;
-						// Numeric values are stored as int so GetInt needs no parse; "007" reads
-						// back as 7 and is written back as 7.
-						if (int.TryParse (value, out i)) {
-							settings [key] = i;
-						} else {
-							settings [key] = value;
-						}
+						// Values are kept as read, so "007" reads back and is written back as
+						// "007"; GetInt parses them.
+						settings [key] = value;
 					 }
 				}
 			} else {
@@ -61,8 +56,6 @@ namespace net.galvevel
 		/// <summary> Chemin dir dans le dossier de l'application, cree le dir si necessaire </summary>
 		public static string GetDataDir(string dir)
 		{
-			// On OSXPlayer the dir argument is dropped and the application's parent folder is
-			// returned instead.
 			if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
 					dir = Path.Combine (Application.persistentDataPath, dir);
 			else if (Application.platform == RuntimePlatform.WindowsEditor)
@@ -72,7 +65,7 @@ namespace net.galvevel
 			else if (Application.platform == RuntimePlatform.WindowsPlayer)
 					dir = Path.Combine (Path.GetDirectoryName (Application.dataPath), dir);
 			else if (Application.platform == RuntimePlatform.OSXPlayer)
-					dir = Path.GetDirectoryName (Application.dataPath);
+					dir = Path.Combine (Path.GetDirectoryName (Application.dataPath), dir);
 
 			if (!Directory.Exists (dir)) {
 					Directory.CreateDirectory (dir);
@@ -84,9 +77,8 @@ namespace net.galvevel
 		{
 			object value;
 			if (settings.TryGetValue(key, out value)) {
-				// Values read from the file as non-numeric text, or set as strings, fall through
-				// to a parse; a string that is not an integer throws instead of returning the
-				// default.
+				// Values read from the file, or set as strings, fall through to a parse; a string
+				// that is not an integer throws instead of returning the default.
 				if (value is int)
 					return (int)value;
 				var strValue = value as string;
@@ -106,8 +98,7 @@ namespace net.galvevel
 		{
 			object value;
 			if (settings.TryGetValue(key, out value)) {
-				// An int-valued entry is not converted, so GetString returns the default for keys
-				// holding numbers.
+				// An entry set as an int is not converted, so GetString returns the default for it.
 				var strValue = value as string;
 				if (strValue != null) {
 					return strValue;
