@@ -1,6 +1,7 @@
 // Stand-ins for device and service plugins the scripts import (NativeGallery, NativeCamera, Unity Analytics,
 // SimpleFileBrowser, UnityEngine.Video, UnityEngine.Networking): plain, not the packages. The album is
-// the folder Gallery of the run folder; the camera sees nothing (its picture is blank).
+// the folder Gallery of the run folder; the camera sees nothing (its picture is blank). As on a device, the
+// picker's callback comes after the call has returned, on the main thread (here: at the next frame).
 using System;
 using System.IO;
 using System.Linq;
@@ -14,8 +15,9 @@ public static class NativeGallery
     {
         string album = Path.Combine(Directory.GetCurrentDirectory(), "Gallery");
         string[] pictures = { ".png", ".jpg", ".jpeg" };
-        callback?.Invoke(!Directory.Exists(album) ? null : Directory.GetFiles(album)
-            .Where(f => pictures.Contains(Path.GetExtension(f).ToLowerInvariant())).OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault());
+        string chosen = !Directory.Exists(album) ? null : Directory.GetFiles(album)
+            .Where(f => pictures.Contains(Path.GetExtension(f).ToLowerInvariant())).OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
+        NativeCallback.Later(() => callback?.Invoke(chosen));
         return Permission.Granted;
     }
 }
@@ -29,8 +31,22 @@ public static class NativeCamera
     {
         string path = Path.Combine(UnityEngine.Application.persistentDataPath, "Camera.png");
         File.WriteAllBytes(path, new UnityEngine.Texture2D(480, 640).EncodeToPNG());
-        callback?.Invoke(path);
+        NativeCallback.Later(() => callback?.Invoke(path));
         return Permission.Granted;
+    }
+}
+
+// Calls the plugins' callback at the next frame's Update, then goes.
+sealed class NativeCallback : UnityEngine.MonoBehaviour
+{
+    Action done;
+
+    public static void Later(Action done) => new UnityEngine.GameObject("NativeCallback").AddComponent<NativeCallback>().done = done;
+
+    void Update()
+    {
+        Destroy(gameObject);
+        done();
     }
 }
 

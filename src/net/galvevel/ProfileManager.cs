@@ -964,6 +964,7 @@ namespace net.galvevel
             if (Application.isMobilePlatform || Application.platform == RuntimePlatform.WindowsPlayer)
             {
                 Log.w("ChooseProfilePicture 2");
+                // The picture is saved and sent in the callback, which comes once chosen, after this call has returned
                 NativeGallery.Permission permission = NativeGallery.GetImageFromGallery((path) =>
                 {
                     Log.w("ChooseProfilePicture 3");
@@ -975,32 +976,32 @@ namespace net.galvevel
                         texture = new Texture2D(2, 2);
                         texture.LoadImage(fileData);
                     }
+                    if (texture == null)
+                        return;
+            
+                    Log.w("texture avant W=" + texture.width + " H=" + texture.height);
+                    TextureScale.Bilinear(texture, 128, 196); //196 height to keep proportions
+                    Log.w("texture après W=" + texture.width + " H=" + texture.height);
+
+                    // Write File to Picture folder
+                    byte[] bytes = texture.EncodeToPNG();
+
+                    string fileName = "P_" + player.profile.Id + ".png";
+                    string directoryPath = Path.Combine(Config.GetDataPath(), "Pictures");
+
+                    // Create the directory if it doesn't exist
+                    if (!Directory.Exists(directoryPath)) {Directory.CreateDirectory(directoryPath);}
+                    // Write the PNG data to the file
+                    File.WriteAllBytes(Path.Combine(directoryPath, fileName), bytes);
+                    // Update player profile and send it to update server
+                    player.profile.PlayerAvatarType = "Pictures";
+                    player.profile.PlayerAvatarFileName = fileName;
+                    NetworkClient.SendBytes("Pictures", fileName, bytes);
+                    WriteProfile();
+
+                    ShowProfile();
                 }, I18n.Translate("ChoosePicture"), "image/*");
             }
-            if (texture == null)
-                return;
-            
-            Log.w("texture avant W=" + texture.width + " H=" + texture.height);
-            TextureScale.Bilinear(texture, 128, 196); //196 height to keep proportions
-            Log.w("texture après W=" + texture.width + " H=" + texture.height);
-
-            // Write File to Picture folder
-            byte[] bytes = texture.EncodeToPNG();
-
-            string fileName = "P_" + player.profile.Id + ".png";
-            string directoryPath = Path.Combine(Config.GetDataPath(), "Pictures");
-
-            // Create the directory if it doesn't exist
-            if (!Directory.Exists(directoryPath)) {Directory.CreateDirectory(directoryPath);}
-            // Write the PNG data to the file
-            File.WriteAllBytes(Path.Combine(directoryPath, fileName), bytes);
-            // Update player profile and send it to update server
-            player.profile.PlayerAvatarType = "Pictures";
-            player.profile.PlayerAvatarFileName = fileName;
-            NetworkClient.SendBytes("Pictures", fileName, bytes);
-            WriteProfile();
-
-            ShowProfile();
         }
 
         // Prend une photo avec l'appareil en cour d'utilisation (smartphone)
@@ -1012,6 +1013,7 @@ namespace net.galvevel
             
             if (Application.isMobilePlatform)
             {
+                // The photo is saved and sent in the callback, which comes once taken, after this call has returned
                 NativeCamera.Permission permission =NativeCamera.TakePicture((path) =>
                 {
                     if (path != null)
@@ -1020,31 +1022,31 @@ namespace net.galvevel
                         texture = new Texture2D(2, 2);
                         texture.LoadImage(fileData);
                     }
+                    if (texture == null)
+                        return;
+            
+                    Log.w("texture avant W=" + texture.width + " H=" + texture.height);
+                    TextureScale.Bilinear(texture, 128, 196); //196 height to keep proportions
+                    Log.w("texture après W=" + texture.width + " H=" + texture.height);
+
+                    // Write File to Picture folder
+                    byte[] bytes = texture.EncodeToPNG();
+                    string fileName = "P_" + player.profile.Id + ".png";
+                    string directoryPath = Path.Combine(Config.GetDataPath(), "Pictures");
+
+                    // Create the directory if it doesn't exist
+                    if (!Directory.Exists(directoryPath)) {Directory.CreateDirectory(directoryPath);}
+                    // Write the PNG data to the file
+                    File.WriteAllBytes(Path.Combine(directoryPath, fileName), bytes);
+                    // Update player profile and send it to update server
+                    player.profile.PlayerAvatarType = "Pictures";
+                    player.profile.PlayerAvatarFileName = fileName;
+                    NetworkClient.SendBytes("Pictures", fileName, bytes);
+                    WriteProfile();
+
+                    ShowProfile();
                 });
             }
-            if (texture == null)
-                return;
-            
-            Log.w("texture avant W=" + texture.width + " H=" + texture.height);
-            TextureScale.Bilinear(texture, 128, 196); //196 height to keep proportions
-            Log.w("texture après W=" + texture.width + " H=" + texture.height);
-
-            // Write File to Picture folder
-            byte[] bytes = texture.EncodeToPNG();
-            string fileName = "P_" + player.profile.Id + ".png";
-            string directoryPath = Path.Combine(Config.GetDataPath(), "Pictures");
-
-            // Create the directory if it doesn't exist
-            if (!Directory.Exists(directoryPath)) {Directory.CreateDirectory(directoryPath);}
-            // Write the PNG data to the file
-            File.WriteAllBytes(Path.Combine(directoryPath, fileName), bytes);
-            // Update player profile and send it to update server
-            player.profile.PlayerAvatarType = "Pictures";
-            player.profile.PlayerAvatarFileName = fileName;
-            NetworkClient.SendBytes("Pictures", fileName, bytes);
-            WriteProfile();
-
-            ShowProfile();
         }
 
         // Retrourne le Path du game Object du jeux de carte
