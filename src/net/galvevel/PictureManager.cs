@@ -93,7 +93,7 @@ namespace net.galvevel
                 else if(TypeImage == "Robot")
                 {
                     // Charger la texture depuis les ressources
-                    Texture2D texture = Resources.Load<Texture2D>("Auto.png");
+                    Texture2D texture = Resources.Load<Texture2D>("Auto");
                     Log.w("Robot image Auto.png", 6);
 
                     if (texture != null)
