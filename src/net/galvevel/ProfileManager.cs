@@ -33,6 +33,7 @@ namespace net.galvevel
         public static float InternetTestDelay = 0;
         private static GameObject GO_NetworkStatus = null;
         private static float IntervalHideModalMessage = -1;
+        private static float DelayHideModalMessage = 5;
         public static string PictureFolderPath = "";
         public static string leaderboard = "";
         public static string PreviousScreen = "";
@@ -112,7 +113,7 @@ namespace net.galvevel
             if (IntervalHideModalMessage >= 0)
             {
                 IntervalHideModalMessage += Time.deltaTime;
-                if (IntervalHideModalMessage > 5)
+                if (IntervalHideModalMessage > DelayHideModalMessage)
                 {
                     IntervalHideModalMessage = -1;
                     HideModalMessage();
@@ -198,6 +199,7 @@ namespace net.galvevel
         {
             GO_ChangePicturePopup.SetActive(true);
             IntervalHideModalMessage = 0;
+            DelayHideModalMessage = 5;
         }
         // Affiche ou cache l'erreur du dernier reseau utilisé
         public static void ShowNetworkErr(bool b, string msg = "")
@@ -496,7 +498,7 @@ namespace net.galvevel
             GO_ModalMessage.transform.Find("Text1").gameObject.GetComponent<Text>().text = I18n.Translate(msg1);
             GO_ModalMessage.transform.Find("Text2").gameObject.GetComponent<Text>().text = I18n.Translate(msg2);
             GO_ModalMessage.SetActive(true);
-            if (delay > 0) IntervalHideModalMessage = 0;
+            if (delay > 0) { IntervalHideModalMessage = 0; DelayHideModalMessage = delay; }
         }
 
         // Cache un message
@@ -912,12 +914,13 @@ namespace net.galvevel
                     {
                         RegisterSignUpShow(true);
                         FindObjectRecursively(GO_RegisterSignUp, "ErrorMsg").GetComponent<Text>().text = I18n.Translate("InvalidReservedNickname");
+                        return;
                     }
                     if (GO_Login == null)
                         return;
                     FindObjectRecursively(GO_Login, "ErrorMsg").GetComponent<Text>().text =
                         I18n.Translate("LoginIncorrect");
-                    LoginShow(false);
+                    LoginShow(true);
                     return;
                 }
                 if (GC.CodeMsg == "FLA") // Avatar liste
