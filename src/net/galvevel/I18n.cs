@@ -114,7 +114,7 @@ class I18n
             case SystemLanguage.Afrikaans: isolan = "AF"; break;
             case SystemLanguage.Arabic: isolan = "AR"; break;
             case SystemLanguage.Basque: isolan = "EU"; break;
-            case SystemLanguage.Belarusian: isolan = "BY"; break;
+            case SystemLanguage.Belarusian: isolan = "BE"; break;
             case SystemLanguage.Bulgarian: isolan = "BG"; break;
             case SystemLanguage.Catalan: isolan = "CA"; break;
             case SystemLanguage.Chinese: isolan = "ZH"; break;

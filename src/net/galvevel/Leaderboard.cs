@@ -55,10 +55,11 @@ namespace net.galvevel
                 go.GetComponent<Text>().text = ProfileManager.player.profile.PlayerCity;
             }
            
-            go = ProfileManager.FindObjectRecursively(Canvas, "ParSexeText"); // Preset Sexe
+            go = ProfileManager.FindObjectRecursively(Canvas, "ParSexe"); // Preset Sexe
             if(ProfileManager.player.profile.PlayerSex=="") 
                 go.SetActive(false);
             else {
+                go = ProfileManager.FindObjectRecursively(go, "ParSexeText");
                 // Any value other than "M" is shown as "Femme".
                 go.GetComponent<Text>().text = ProfileManager.player.profile.PlayerSex=="M" ? I18n.Translate("Homme") : I18n.Translate("Femme");
             }
@@ -138,8 +139,9 @@ namespace net.galvevel
         /********************************************************/
         public void SendLeaderboardRequest()
         {
-            // Old rows are cleared right away, so the list stays empty until the reply arrives.
+            // Old rows are cleared and the rank is "?" right away, until the reply arrives.
             LeaderboardListInit();
+            ShowTitle("?");
 
             MessageStruct msg = new MessageStruct();
 
@@ -295,7 +297,7 @@ namespace net.galvevel
                         { // user's score in this rank
 
                             // The title shows this player's rank only when they appear in the
-                            // list; otherwise it stays "?".
+                            // list; otherwise it stays "?", as each request sets it.
                             ShowTitle(cols[1]);
 
                             go_BcgkPanel.SetActive(false);  // Set in gray

@@ -414,6 +414,7 @@ namespace net.galvevel
 		public void RefreshScreen()
 		{
 			StopAllCoroutines();
+			StartCoroutine(GetNbMessages());
 			for(int i=0; i<RefreshScreenObjects.Length; i++)
 			{
 				StartCoroutine(RefreshScreenObjects[i].GetComponent<AnimateCards>().Animate());
