@@ -910,7 +910,7 @@ namespace net.galvevel
                     HideModalMessage();
                     player.profile.Id = 0; // Pour ne pas envoyer un message a chaque fois
                     Network.ConnectionStatus = Network.NetworkStatus.Connected; // Connecté au server mais pas encore autorisé / partie
-                    if (isObjectActif(FindObjectRecursively2(GO_RegisterSignUp, "WaitSpin"))) // sign-up refused: the form again, with the reason
+                    if (isObjectActif(GO_RegisterSignUp) && isObjectActif(FindObjectRecursively2(GO_RegisterSignUp, "WaitSpin"))) // sign-up refused: the form again, with the reason
                     {
                         RegisterSignUpShow(true);
                         FindObjectRecursively(GO_RegisterSignUp, "ErrorMsg").GetComponent<Text>().text = I18n.Translate("InvalidReservedNickname");
