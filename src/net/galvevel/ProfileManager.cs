@@ -33,6 +33,7 @@ namespace net.galvevel
         public static float InternetTestDelay = 0;
         private static GameObject GO_NetworkStatus = null;
         private static float IntervalHideModalMessage = -1;
+        private static float DelayHideModalMessage = 5;
         public static string PictureFolderPath = "";
         public static string leaderboard = "";
         public static string PreviousScreen = "";
@@ -112,7 +113,7 @@ namespace net.galvevel
             if (IntervalHideModalMessage >= 0)
             {
                 IntervalHideModalMessage += Time.deltaTime;
-                if (IntervalHideModalMessage > 5)
+                if (IntervalHideModalMessage > DelayHideModalMessage)
                 {
                     IntervalHideModalMessage = -1;
                     HideModalMessage();
@@ -198,6 +199,7 @@ namespace net.galvevel
         {
             GO_ChangePicturePopup.SetActive(true);
             IntervalHideModalMessage = 0;
+            DelayHideModalMessage = 5;
         }
         // Affiche ou cache l'erreur du dernier reseau utilisé
         public static void ShowNetworkErr(bool b, string msg = "")
@@ -227,7 +229,7 @@ namespace net.galvevel
             Log.w("GetPlayerLevel "+input);
             try
             {
-                input = input.Replace('.', ',');
+                input = input.Replace(',', '.');
                 // Split the input string by asterisk '*'
                 string[] parts = input.Split('*');
 
@@ -244,7 +246,7 @@ namespace net.galvevel
                         Log.w("Invalid int value: " + parts[i], 5);
 
                     i++;
-                    if (float.TryParse(parts[i], out ValFloat))
+                    if (float.TryParse(parts[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out ValFloat))
                         OutputArray[i] = ValFloat;
                     else
                         Log.w("Invalid float value: " + parts[i], 5);
@@ -311,19 +313,16 @@ namespace net.galvevel
                     case 1:
                         GS.gamesWon++;
                         score = DataManager.isSingleMode ? 3 : 5;
-                        GS.PlayerScore += score;
                         break;
                     case 2:
                         if (DataManager.typeGame == GameCode.gameBella || DataManager.typeGame == GameCode.gameTarneeb)
                         {
                             GS.gamesWon++;
                             score = DataManager.isSingleMode ? 2 : 4;
-                            GS.PlayerScore += score;
                         }
                         else
                         {
                             score = 2;
-                            GS.PlayerScore += score;
                         }
 
                         break;
@@ -499,7 +498,7 @@ namespace net.galvevel
             GO_ModalMessage.transform.Find("Text1").gameObject.GetComponent<Text>().text = I18n.Translate(msg1);
             GO_ModalMessage.transform.Find("Text2").gameObject.GetComponent<Text>().text = I18n.Translate(msg2);
             GO_ModalMessage.SetActive(true);
-            if (delay > 0) IntervalHideModalMessage = 0;
+            if (delay > 0) { IntervalHideModalMessage = 0; DelayHideModalMessage = delay; }
         }
 
         // Cache un message
@@ -911,16 +910,17 @@ namespace net.galvevel
                     HideModalMessage();
                     player.profile.Id = 0; // Pour ne pas envoyer un message a chaque fois
                     Network.ConnectionStatus = Network.NetworkStatus.Connected; // Connecté au server mais pas encore autorisé / partie
-                    if (isObjectActif(FindObjectRecursively2(GO_RegisterSignUp, "WaitSpin"))) // sign-up refused: the form again, with the reason
+                    if (isObjectActif(GO_RegisterSignUp) && isObjectActif(FindObjectRecursively2(GO_RegisterSignUp, "WaitSpin"))) // sign-up refused: the form again, with the reason
                     {
                         RegisterSignUpShow(true);
                         FindObjectRecursively(GO_RegisterSignUp, "ErrorMsg").GetComponent<Text>().text = I18n.Translate("InvalidReservedNickname");
+                        return;
                     }
                     if (GO_Login == null)
                         return;
                     FindObjectRecursively(GO_Login, "ErrorMsg").GetComponent<Text>().text =
                         I18n.Translate("LoginIncorrect");
-                    LoginShow(false);
+                    LoginShow(true);
                     return;
                 }
                 if (GC.CodeMsg == "FLA") // Avatar liste
@@ -967,6 +967,7 @@ namespace net.galvevel
             if (Application.isMobilePlatform || Application.platform == RuntimePlatform.WindowsPlayer)
             {
                 Log.w("ChooseProfilePicture 2");
+                // The picture is saved and sent in the callback, which comes once chosen, after this call has returned
                 NativeGallery.Permission permission = NativeGallery.GetImageFromGallery((path) =>
                 {
                     Log.w("ChooseProfilePicture 3");
@@ -978,32 +979,32 @@ namespace net.galvevel
                         texture = new Texture2D(2, 2);
                         texture.LoadImage(fileData);
                     }
+                    if (texture == null)
+                        return;
+            
+                    Log.w("texture avant W=" + texture.width + " H=" + texture.height);
+                    TextureScale.Bilinear(texture, 128, 196); //196 height to keep proportions
+                    Log.w("texture après W=" + texture.width + " H=" + texture.height);
+
+                    // Write File to Picture folder
+                    byte[] bytes = texture.EncodeToPNG();
+
+                    string fileName = "P_" + player.profile.Id + ".png";
+                    string directoryPath = Path.Combine(Config.GetDataPath(), "Pictures");
+
+                    // Create the directory if it doesn't exist
+                    if (!Directory.Exists(directoryPath)) {Directory.CreateDirectory(directoryPath);}
+                    // Write the PNG data to the file
+                    File.WriteAllBytes(Path.Combine(directoryPath, fileName), bytes);
+                    // Update player profile and send it to update server
+                    player.profile.PlayerAvatarType = "Pictures";
+                    player.profile.PlayerAvatarFileName = fileName;
+                    NetworkClient.SendBytes("Pictures", fileName, bytes);
+                    WriteProfile();
+
+                    ShowProfile();
                 }, I18n.Translate("ChoosePicture"), "image/*");
             }
-            if (texture == null)
-                return;
-            
-            Log.w("texture avant W=" + texture.width + " H=" + texture.height);
-            TextureScale.Bilinear(texture, 128, 196); //196 height to keep proportions
-            Log.w("texture après W=" + texture.width + " H=" + texture.height);
-
-            // Write File to Picture folder
-            byte[] bytes = texture.EncodeToPNG();
-
-            string fileName = "P_" + player.profile.Id + ".png";
-            string directoryPath = Path.Combine(Config.GetDataPath(), "Pictures");
-
-            // Create the directory if it doesn't exist
-            if (!Directory.Exists(directoryPath)) {Directory.CreateDirectory(directoryPath);}
-            // Write the PNG data to the file
-            File.WriteAllBytes(Path.Combine(directoryPath, fileName), bytes);
-            // Update player profile and send it to update server
-            player.profile.PlayerAvatarType = "Pictures";
-            player.profile.PlayerAvatarFileName = fileName;
-            NetworkClient.SendBytes("Pictures", fileName, bytes);
-            WriteProfile();
-
-            ShowProfile();
         }
 
         // Prend une photo avec l'appareil en cour d'utilisation (smartphone)
@@ -1015,6 +1016,7 @@ namespace net.galvevel
             
             if (Application.isMobilePlatform)
             {
+                // The photo is saved and sent in the callback, which comes once taken, after this call has returned
                 NativeCamera.Permission permission =NativeCamera.TakePicture((path) =>
                 {
                     if (path != null)
@@ -1023,31 +1025,31 @@ namespace net.galvevel
                         texture = new Texture2D(2, 2);
                         texture.LoadImage(fileData);
                     }
+                    if (texture == null)
+                        return;
+            
+                    Log.w("texture avant W=" + texture.width + " H=" + texture.height);
+                    TextureScale.Bilinear(texture, 128, 196); //196 height to keep proportions
+                    Log.w("texture après W=" + texture.width + " H=" + texture.height);
+
+                    // Write File to Picture folder
+                    byte[] bytes = texture.EncodeToPNG();
+                    string fileName = "P_" + player.profile.Id + ".png";
+                    string directoryPath = Path.Combine(Config.GetDataPath(), "Pictures");
+
+                    // Create the directory if it doesn't exist
+                    if (!Directory.Exists(directoryPath)) {Directory.CreateDirectory(directoryPath);}
+                    // Write the PNG data to the file
+                    File.WriteAllBytes(Path.Combine(directoryPath, fileName), bytes);
+                    // Update player profile and send it to update server
+                    player.profile.PlayerAvatarType = "Pictures";
+                    player.profile.PlayerAvatarFileName = fileName;
+                    NetworkClient.SendBytes("Pictures", fileName, bytes);
+                    WriteProfile();
+
+                    ShowProfile();
                 });
             }
-            if (texture == null)
-                return;
-            
-            Log.w("texture avant W=" + texture.width + " H=" + texture.height);
-            TextureScale.Bilinear(texture, 128, 196); //196 height to keep proportions
-            Log.w("texture après W=" + texture.width + " H=" + texture.height);
-
-            // Write File to Picture folder
-            byte[] bytes = texture.EncodeToPNG();
-            string fileName = "P_" + player.profile.Id + ".png";
-            string directoryPath = Path.Combine(Config.GetDataPath(), "Pictures");
-
-            // Create the directory if it doesn't exist
-            if (!Directory.Exists(directoryPath)) {Directory.CreateDirectory(directoryPath);}
-            // Write the PNG data to the file
-            File.WriteAllBytes(Path.Combine(directoryPath, fileName), bytes);
-            // Update player profile and send it to update server
-            player.profile.PlayerAvatarType = "Pictures";
-            player.profile.PlayerAvatarFileName = fileName;
-            NetworkClient.SendBytes("Pictures", fileName, bytes);
-            WriteProfile();
-
-            ShowProfile();
         }
 
         // Retrourne le Path du game Object du jeux de carte
