@@ -40,9 +40,14 @@ namespace net.galvevel
 					 if (split.Length == 2) {
 						var key = split [0].Trim ();
 						var value = split [1].Trim ();
-						// Values are kept as read, so "007" reads back and is written back as
-						// "007"; GetInt parses them.
-						settings [key] = value;
+						int i;
+						// Numeric values are stored as int so GetInt needs no parse; a text that is
+						// not the int's own ("007") stays text, so it reads back as written.
+						if (int.TryParse (value, out i) && i.ToString () == value) {
+							settings [key] = i;
+						} else {
+							settings [key] = value;
+						}
 					 }
 				}
 			} else {
@@ -77,8 +82,9 @@ namespace net.galvevel
 		{
 			object value;
 			if (settings.TryGetValue(key, out value)) {
-				// Values read from the file, or set as strings, fall through to a parse; a string
-				// that is not an integer throws instead of returning the default.
+				// Values read from the file as non-numeric text, or set as strings, fall through
+				// to a parse; a string that is not an integer throws instead of returning the
+				// default.
 				if (value is int)
 					return (int)value;
 				var strValue = value as string;
@@ -98,7 +104,9 @@ namespace net.galvevel
 		{
 			object value;
 			if (settings.TryGetValue(key, out value)) {
-				// An entry set as an int is not converted, so GetString returns the default for it.
+				// An int-valued entry gives its text.
+				if (value is int)
+					return value.ToString();
 				var strValue = value as string;
 				if (strValue != null) {
 					return strValue;

@@ -97,7 +97,7 @@ namespace net.galvevel
 
         /// <summary>
         /// Handles at most one FLRESP per frame. It stops at the first message that fails to
-        /// deserialize, so that message blocks the ones after it until something else removes it.
+        /// deserialize, and drops that message: no screen can read it.
         /// </summary>
         public void DoReceivedMessage()
         {
@@ -109,6 +109,7 @@ namespace net.galvevel
                 if (!msg.DeSerialize(s))
                 {
                     Log.w("Leaderboard Received Msg ignored" + s, 5);
+                    Network.listReceivedMessage.RemoveAt(i);
                     return; // ignore les messages non gérés ou vide
                 }
 

@@ -859,6 +859,7 @@ namespace net.galvevel
                 if (!GC.DeSerialize(msgReceived))
                 {
                     Log.w("Profile Received Msg ignored" + msgReceived, 5);
+                    Network.listReceivedMessage.RemoveAt(i);
                     return;
                 }
 
