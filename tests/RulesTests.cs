@@ -227,6 +227,25 @@ public class RulesTests
     }
 
     [Fact]
+    public void DealGivesTheDecksLastCardToAnySeat()
+    {
+        DataManager.typeGame = GameCode.gameLeekhaClassic;
+        DataManager.isSingleMode = false;   // human ids: no seat is favoured
+        PlayerData[] players = { new PlayerData { Id = 1 }, new PlayerData { Id = 2 }, new PlayerData { Id = 3 }, new PlayerData { Id = 4 } };
+        HashSet<int> seats = new HashSet<int>();
+        for (int n = 0; n < 40; n++)
+        {
+            CardGameRules52 cg = Table(GameCode.gameLeekhaClassic, 1);
+            List<string> deck = CardGameRules52.cardCod.ToList();
+            string[] decks = { "", "", "", "" };
+            new Distribution().DistribuerCard(ref cg, ref players, ref deck, ref decks);
+            Assert.All(decks, d => Assert.Equal(13, d.Split(':').Length - 1));
+            seats.Add(cg.player_no[51]);
+        }
+        Assert.True(seats.Count > 1, "the last card always went to seat " + string.Join(",", seats));
+    }
+
+    [Fact]
     public void TarneebTeamScoring()
     {
         CardGameRules52 cg = Table(GameCode.gameTarneeb, 1);

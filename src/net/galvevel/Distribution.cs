@@ -199,7 +199,7 @@ namespace net.galvevel
                      list_cards_in_deck.RemoveAt(0);
                      break;
                  default:   // Other games use random index
-                     int cardsDeckIndex = CG.getRandomInt(0, list_cards_in_deck.Count - 1);
+                     int cardsDeckIndex = CG.getRandomInt(0, list_cards_in_deck.Count);
                      card = list_cards_in_deck[cardsDeckIndex];
                      list_cards_in_deck.RemoveAt(cardsDeckIndex);
                      break;
