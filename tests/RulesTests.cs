@@ -227,6 +227,45 @@ public class RulesTests
     }
 
     [Fact]
+    public void GiftAndAutoPlayReachOnlyThePlayerTheyName()
+    {
+        SrvRoom r = NewRoom(GameCode.gameLeekhaClassic, 1, 2, 3, 4);
+        List<string>[] hand = null;
+        string[] gift = null;
+        Func<int, string, string, string, MessageStruct> bpc = (id, a, b, c) => new MessageStruct { CodeMsg = "BPC", PlayerSender = id, s1 = a, s2 = b, s3 = c };
+        Drive(r, m =>
+        {
+            switch (m.CodeMsg)
+            {
+                case "CD":
+                    hand = Deal(m);
+                    break;
+                case "BYT":   // the first gift, hand 2
+                    int p = m.PlayerTarget, q = p % 4 + 1;
+                    gift = hand[p].Take(3).ToArray();
+                    r.DoMsgGame(bpc(p, gift[0], gift[1], gift[2]));
+                    foreach (MessageStruct bad in new[] { bpc(q, hand[q][0], hand[q][1], hand[q][2]),   // not his turn
+                        bpc(p, hand[q][0], gift[1], gift[2]), bpc(p, "XX", gift[1], gift[2]),            // not his card, no card
+                        bpc(p, gift[0], gift[0], gift[1]) })                                             // a card twice
+                    {
+                        r.DoMsgGame(bad);
+                        Assert.Equal(gift, Rules(r).LeekhaGift[p - 1].Select(x => x.Item1));
+                    }
+                    bool[] active = (bool[])r.isPlayerActive.Clone();
+                    r.DoMsgGame(new MessageStruct { CodeMsg = "P_AUTO", PlayerSender = q, i1 = q });
+                    active[q - 1] = !active[q - 1];   // the player named is switched, not the one to play
+                    Assert.Equal(active, r.isPlayerActive);
+                    Assert.Equal(q, r.listMessage.Last().i1);
+                    break;
+                case "BPB":
+                    Assert.Equal(gift, new[] { m.s1, m.s2, m.s3 });
+                    return true;
+            }
+            return false;
+        });
+    }
+
+    [Fact]
     public void DealGivesTheDecksLastCardToAnySeat()
     {
         DataManager.typeGame = GameCode.gameLeekhaClassic;

@@ -772,7 +772,7 @@ namespace net.galvevel
         }
         public void PlayerHasChoosedBid(int _bid, int user_id, string _tarneeb)
         {
-            if (CurrentPlayerId >0)
+            if (CurrentPlayerId >0 && user_id == CurrentPlayerId)
             {
                 NbTimeNotActive[CG.currentPlayer - 1] = 0;
                 ChangeCurrentPlayerActive(true);
@@ -790,7 +790,7 @@ namespace net.galvevel
         }
         public void PlayerHasChoosedCard(string card, int user_id, int trick_no)
         {
-            if (CurrentPlayerId > 0)
+            if (CurrentPlayerId > 0 && user_id == CurrentPlayerId)
             {
                 NbTimeNotActive[CG.currentPlayer - 1] = 0;
                 ChangeCurrentPlayerActive(true);
@@ -1244,6 +1244,13 @@ namespace net.galvevel
                         break;
                     default:
                         int b = CG.currentPlayer - 1;
+                        // the player to choose, three different cards of his hand (before the first trick each one is playable)
+                        if (status != Status.WaitingPlayerToBid || m.PlayerSender != CurrentPlayerId || m.s1 == m.s2 || m.s1 == m.s3 || m.s2 == m.s3
+                            || CG.isPlayableCard(CG.currentPlayer, m.s1) + CG.isPlayableCard(CG.currentPlayer, m.s2) + CG.isPlayableCard(CG.currentPlayer, m.s3) != 3)
+                        {
+                            Log.w("Error, gift ignorée car non attendue ou cartes non valides: " + m.s1 + " " + m.s2 + " " + m.s3, QE.TRACE_LEVEL_WARNING);
+                            break;
+                        }
                         CG.LeekhaGift[b].Clear();
                         CG.LeekhaGift[b].Add((m.s1, 10000));
                         CG.LeekhaGift[b].Add((m.s2, 10000));
@@ -1308,7 +1315,7 @@ namespace net.galvevel
             {
                 int p = getPlayerNumber(m.i1);
                 Log.w("==== EV_PLAYER_AUTO: Actual isPlayerActive=" + isPlayerActive[p - 1].ToString() + " NbTimeNotActive=" + NbTimeNotActive[p - 1].ToString(), QE.TRACE_LEVEL_3);
-                ChangeCurrentPlayerActive(!isPlayerActive[p - 1]);
+                ChangeCurrentPlayerActive(!isPlayerActive[p - 1], p);
                 Log.w(">>> EV_PLAYER_AUTO: id=" + m.i1.ToString() + " Active=" + isPlayerActive[p - 1].ToString(), QE.TRACE_LEVEL_3);
             }
 
@@ -1420,19 +1427,20 @@ namespace net.galvevel
                 listMessage[i].ChangerPlayerId(old_user_id, new_user_id);
             }
         }
-        void ChangeCurrentPlayerActive(bool b)
+        void ChangeCurrentPlayerActive(bool b, int p = 0) // p: the player switched, 0 for the current one
         {
             CurrentPlayerId = Players[CG.currentPlayer - 1].Id;
-            if(isPlayerActive[CG.currentPlayer-1] == b || CurrentPlayerId < 0) { 
+            if (p == 0) p = CG.currentPlayer;
+            if(isPlayerActive[p-1] == b || Players[p - 1].Id < 0) { 
                 return;
             }                
 
-            Log.w(">>> Srv ChangeCurrentPlayerActive CP=" + CG.currentPlayer.ToString() + " Active="+b.ToString(), QE.TRACE_LEVEL_3);
-            isPlayerActive[CG.currentPlayer - 1] = b;
-            NbTimeNotActive[CG.currentPlayer - 1] = 0;
+            Log.w(">>> Srv ChangeCurrentPlayerActive CP=" + p.ToString() + " Active="+b.ToString(), QE.TRACE_LEVEL_3);
+            isPlayerActive[p - 1] = b;
+            NbTimeNotActive[p - 1] = 0;
             MessageStruct m = new MessageStruct();
             m.PlayerSender = QE.SERVER_ID;
-            m.i1 = CurrentPlayerId;
+            m.i1 = Players[p - 1].Id;
             m.s1 = (b) ? "Y" : "N";
             sendMessage(QE.PTYPE_R, "P_AUTO", m);     
         }
