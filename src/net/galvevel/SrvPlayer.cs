@@ -23,11 +23,11 @@ namespace net.galvevel
 			return str(RoomId) + "*" +
 			str(profile.Id) + "*" +
 			IpPort + "*" +
-			gameCode.ToString() +
+			gameCode.ToString() + "*" +
 			PlayerData.PlayerDataToString(profile);
 		}
 		/// <summary>
-		/// Returns false when the string has fewer than five fields.
+		/// Returns false when the string has fewer than four fields.
 		/// </summary>
 		public bool DeSerialize_old(string s)
 		{
@@ -37,8 +37,8 @@ namespace net.galvevel
 			{
 				int.TryParse(SeparSession[0], out RoomId);
 				int.TryParse(SeparSession[1], out profile.Id);
-				IpPort = SeparSession[3];
-				int.TryParse(SeparSession[4], out gameCode);
+				IpPort = SeparSession[2];
+				int.TryParse(SeparSession[3], out gameCode);
                 return true;
 			}
 			catch (Exception e)
