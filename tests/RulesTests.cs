@@ -282,6 +282,11 @@ public class RulesTests
             seats.Add(cg.player_no[51]);
         }
         Assert.True(seats.Count > 1, "the last card always went to seat " + string.Join(",", seats));
+        // the shuffle too (a Tarneeb deal hands the cards in its order): the last one stays put
+        // about as often as the others, 3 times in 10, not in every other shuffle
+        DataManager.typeGame = GameCode.gameTarneeb;
+        SrvRoom r = new SrvRoom(GameCode.gameTarneeb);
+        Assert.InRange(Enumerable.Range(0, 1000).Count(n => r.shuffleCards()[51] == CardGameRules52.cardCod[51]), 0, 400);
     }
 
     [Fact]

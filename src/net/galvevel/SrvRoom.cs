@@ -1002,7 +1002,7 @@ namespace net.galvevel
                 for (i = maxNb; i > 0; i--)
                 {
                     int j;                    
-                    j = CG.getRandomInt(0, maxNb);
+                    j = CG.getRandomInt(0, maxNb + 1);
 
                     string s = cards[i];
                     cards[i] = cards[j];
@@ -1017,7 +1017,7 @@ namespace net.galvevel
                 for (i = 0; i < maxNb; i++)
                 {
                     int j;
-                    j = CG.getRandomInt(0, maxNb);
+                    j = CG.getRandomInt(0, maxNb + 1);
                     string s = cards[i];
                     cards[i] = cards[j];
                     cards[j] = s;
